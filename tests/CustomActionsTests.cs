@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using InsatllCustomActions;
+using Microsoft.Deployment.WindowsInstaller;
+using Microsoft.Win32;
+using Xunit;
+
+namespace SimpleShare.Tests
+{
+    /// <summary>Jobs 20-22: the installer's custom actions, run with HOME pointed at a temporary folder.</summary>
+    public class CustomActionsTests : IDisposable
+    {
+        private static readonly string AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        private static readonly string Data = Path.Combine(AppData, "TinyTake by FenroDor");
+        private static readonly string Parked = Path.Combine(AppData, "TempTinyTake");
+        private readonly List<string> log = new List<string>();
+        private readonly string scratch = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+        public CustomActionsTests()
+        {
+            Assert.DoesNotContain(Environment.GetEnvironmentVariable("HOME") ?? "", new[] { "/root", "/home" });
+            Directory.CreateDirectory(scratch);
+            Cleanup();
+        }
+
+        public void Dispose()
+        {
+            Cleanup();
+            Directory.Delete(scratch, true);
+        }
+
+        private static void Cleanup()
+        {
+            if (Directory.Exists(Data)) Directory.Delete(Data, true);
+            if (Directory.Exists(Parked)) Directory.Delete(Parked, true);
+            Registry.ClassesRoot.DeleteSubKeyTree(@"*\shell\Open to TinyTake by FenroDor", false);
+        }
+
+        private Session Session()
+        {
+            return new Session(log.Add);
+        }
+
+        /// <summary>Registers an installed 1.0 version the way its Explorer verb records it.</summary>
+        private void InstallOlderVersion()
+        {
+            string install = Path.Combine(scratch, "install");
+            Directory.CreateDirectory(install);
+            // An assembly without version resources reads as version 0.0.0.0.
+            File.Copy(typeof(Session).Assembly.Location, Path.Combine(install, "TinyTake by FenroDor.exe"));
+            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(@"*\shell\Open to TinyTake by FenroDor"))
+            {
+                key.SetValue("Icon", Path.Combine(install, "ProductIcon.ico"));
+            }
+        }
+
+        private static void WriteFile(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, text);
+        }
+
+        [Fact]
+        public void OlderVersionDataIsParkedAndRestored()
+        {
+            InstallOlderVersion();
+            WriteFile(Path.Combine(Data, "config.dat"), "account");
+            WriteFile(Path.Combine(Data, "Recent", "shot.png"), "png");
+
+            Assert.Equal(ActionResult.Success, CustomActions.BeforeCustomAction(Session()));
+            Assert.False(Directory.Exists(Data));
+            Assert.Equal("account", File.ReadAllText(Path.Combine(Parked, "config.dat")));
+
+            WriteFile(Path.Combine(Data, "config.dat"), "fresh install");
+            Assert.Equal(ActionResult.Success, CustomActions.AfterinstallCustomAction(Session()));
+            Assert.Equal("account", File.ReadAllText(Path.Combine(Data, "config.dat")));
+            Assert.Equal("png", File.ReadAllText(Path.Combine(Data, "Recent", "shot.png")));
+            Assert.False(Directory.Exists(Parked));
+            Assert.Contains("IsOlderVersion--Previous version detected", log);
+        }
+
+        [Fact]
+        public void WithoutOlderVersionDataStaysAndStaleParkedCopyIsRemoved()
+        {
+            WriteFile(Path.Combine(Data, "config.dat"), "current");
+            WriteFile(Path.Combine(Parked, "config.dat"), "stale");
+
+            Assert.Equal(ActionResult.Success, CustomActions.BeforeCustomAction(Session()));
+            Assert.Equal("current", File.ReadAllText(Path.Combine(Data, "config.dat")));
+            Assert.False(Directory.Exists(Parked));
+            Assert.Contains("IsOlderVersion--Previous version not detected", log);
+        }
+
+        [Fact]
+        public void OlderVersionWithoutAppDataFolderFailsTheAction()
+        {
+            InstallOlderVersion();
+            Assert.Throws<DirectoryNotFoundException>(() => CustomActions.BeforeCustomAction(Session()));
+        }
+
+        [Fact]
+        public void ParkedCopyWithoutConfigIsNotRestored()
+        {
+            WriteFile(Path.Combine(Parked, "other.txt"), "partial");
+            WriteFile(Path.Combine(Data, "config.dat"), "new");
+
+            Assert.False(CustomActions.IsValidDirectory(Parked));
+            CustomActions.AfterinstallCustomAction(Session());
+            Assert.Equal("new", File.ReadAllText(Path.Combine(Data, "config.dat")));
+            Assert.True(File.Exists(Path.Combine(Parked, "other.txt")));
+
+            WriteFile(Path.Combine(Parked, "Config.DAT"), "x");
+            Assert.True(CustomActions.IsValidDirectory(Parked));
+            Assert.False(CustomActions.IsValidDirectory(Path.Combine(scratch, "missing")));
+        }
+
+        [Fact]
+        public void UninstallSucceedsWithoutARegisteredTask()
+        {
+            Assert.Equal(ActionResult.Success, CustomActions.BeforeUninstallCustomAction(Session()));
+        }
+
+        [Fact]
+        public void DirectoryCopyWithAndWithoutSubfolders()
+        {
+            string source = Path.Combine(scratch, "src");
+            WriteFile(Path.Combine(source, "a.txt"), "a");
+            WriteFile(Path.Combine(source, "sub", "b.txt"), "b");
+            WriteFile(Path.Combine(scratch, "deep", "a.txt"), "old");
+
+            CustomActions.DirectoryCopy(source, Path.Combine(scratch, "flat"), false);
+            CustomActions.DirectoryCopy(source, Path.Combine(scratch, "deep"), true);
+
+            Assert.True(File.Exists(Path.Combine(scratch, "flat", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(scratch, "flat", "sub")));
+            Assert.Equal("a", File.ReadAllText(Path.Combine(scratch, "deep", "a.txt")));
+            Assert.Equal("b", File.ReadAllText(Path.Combine(scratch, "deep", "sub", "b.txt")));
+            Assert.Throws<DirectoryNotFoundException>(() => CustomActions.DirectoryCopy(Path.Combine(scratch, "none"), Path.Combine(scratch, "x"), true));
+        }
+
+        [Fact]
+        public void DeleteFolderRemovesAWholeTree()
+        {
+            string root = Path.Combine(scratch, "tree");
+            WriteFile(Path.Combine(root, "a.txt"), "a");
+            WriteFile(Path.Combine(root, "x", "y", "b.txt"), "b");
+
+            CustomActions.DeleteFolder(new DirectoryInfo(root));
+
+            Assert.False(Directory.Exists(root));
+        }
+    }
+}
