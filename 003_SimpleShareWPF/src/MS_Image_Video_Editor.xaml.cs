@@ -1,11 +1,9 @@
-using AForge.Video.DirectShow;
 using AForge.Video.FFMPEG;
 using Microsoft.Win32;
 using System.Drawing;
 using System.Management;
 using System.Windows;
 using System.Windows.Controls;
-using Utils;
 using Point = System.Windows.Point;
 
 namespace SimpleShareWPF

@@ -1,7 +1,5 @@
 using NAudio.Wave;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Pages;
-using SimpleShareWPF.RecordingControls;
 using SimpleShareWPF.Video_Annotation;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json.Linq;
-using NLog;
 using System;
 using System.Collections.Generic;
 using System.Data;

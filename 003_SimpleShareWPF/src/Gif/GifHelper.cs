@@ -1,9 +1,7 @@
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.Encoders;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.UploadToYouTube;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,5 @@
-using SimpleShareWPF.Encoders;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.RecordingSettings.OtherSettings;
 using SimpleShareWPF.TemplateWindowModel;
 using System;
 using System.Collections.Generic;

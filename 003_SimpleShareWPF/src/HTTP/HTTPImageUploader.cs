@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using System.IO;
 using System.Windows;
-using SimpleShareWPF.Tools;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Configuration;

@@ -1,4 +1,3 @@
-using SimpleShareWPF.Util;
 using SimpleShareWPF.WPFForm.History;
 using System;
 using System.Windows;

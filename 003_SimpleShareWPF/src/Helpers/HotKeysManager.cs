@@ -1,6 +1,4 @@
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.Entities;
-using SimpleShareWPF.UnmanagedHelpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

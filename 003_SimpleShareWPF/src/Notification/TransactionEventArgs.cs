@@ -1,4 +1,3 @@
-using SimpleShareWPF.Transactions;
 using System;
 
 namespace SimpleShareWPF.Notification

@@ -1,22 +1,17 @@
 using System.Drawing;
 using System;
 using System.IO;
-using NLog;
 using System.Windows.Threading;
 using System.Windows.Forms;
-using AForge.Video.DirectShow;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using NAudio.Wave;
 using AForge.Imaging.Filters;
-using AForge.Imaging;
 using AForge.Video;
 using AForge.Video.FFMPEG;
 using AForge.Controls;
-using SimpleShareWPF.VirtualCamera;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Windows;
 using ScreenCapture;
 using System.Threading.Tasks;
 using ScreenCapture.Processors;
@@ -25,7 +20,6 @@ using System.Diagnostics;
 using SimpleShareWPF.VideoRecording.Helper;
 using System.Text;
 using System.Globalization;
-using SimpleShareWPF.Work_API_s;
 
 namespace SimpleShareWPF.VideoRecording
 {

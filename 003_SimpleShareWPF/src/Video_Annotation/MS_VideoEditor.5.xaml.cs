@@ -14,7 +14,6 @@ using System.Windows.Interop;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.PaidPlan;
 using SimpleShareWPF.Parsing;
 using SimpleShareWPF.WPFForm;
 using SimpleShareWPF.WPFForm.History;

@@ -14,19 +14,13 @@ using SimpleShareWPF.Helpers;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.RenameAndTagging;
 using SimpleShareWPF.TagsModel;
-using SimpleShareWPF.WebApiCommunicationService.Handler;
-using SimpleShareWPF.WebApiCommunicationService.JsonObject;
 using SimpleShareWPF.WPFForm;
 using SimpleShareWPF.WPFForm.History;
 using System.Windows.Threading;
 using System.Windows.Forms.Integration;
-using SimpleShareWPF.TagsWindows;
 using SimpleShareWPF.VideoRecording;
-using SimpleShareWPF.VideoAnnotationTools;
-using SS2.App.Logic;
 using System.Collections.ObjectModel;
 using System.Collections;
-using SimpleShareWPF.Settings;
 
 namespace SimpleShareWPF.Video_Annotation
 {

@@ -1,5 +1,4 @@
 using AForge.Video.FFMPEG;
-using NLog;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;

@@ -1,6 +1,5 @@
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.DynamicVideoCaptureRectangle;
 using SimpleShareWPF.WPFForm.History;
 using System;
 using System.Windows;

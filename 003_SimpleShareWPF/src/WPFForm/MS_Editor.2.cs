@@ -10,17 +10,10 @@ using System.Windows.Markup;
 using System.Windows.Media.Effects;
 using System.Windows.Media.TextFormatting;
 using System.Windows.Shapes;
-using DrawTools;
-using DrawToolsWPF;
-using SimpleShareWPF.Analytics;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.Constants;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.WPFForm.CaptureMode;
 using SimpleShareWPF.WPFForm.History;
-using SimpleShareWPF.WPFForm.Notification;
-using SimpleShareWPF.WPFForm.PencilToolOption;
 using Point = System.Windows.Point;
 
 namespace SimpleShareWPF.WPFForm

@@ -9,15 +9,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using TinyTakeAnalytics;
 using DrawToolsLib;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.WPFForm.Troubleshoot;
-using SimpleShareWPF.WPFForm.Youtube;
-using SimpleShareWPF.WPFForm.Youtube.Forms;
-using SimpleShareWPF.WPFForm.Youtube.Model;
 using MessageBox = System.Windows.MessageBox; 
 
 namespace SimpleShareWPF.WPFForm

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using SimpleShareWPF.WPFForm.History;
-using NLog;
-using SimpleShareWPF.Common;
 
 namespace SimpleShareWPF.WPFForm {
 	/// <summary>

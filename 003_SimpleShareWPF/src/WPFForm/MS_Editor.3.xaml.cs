@@ -8,27 +8,16 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.IO;
 using System.Windows.Threading;
-using DrawToolsWPF;
 using System.ComponentModel;
 using SimpleShareWPF.WPFForm.History;
 using CO = SimpleShareWPF.Constant.Constant;
 using System.Windows.Shapes;
-using SSI = SimpleShareWPF.SupportedImages;
 using SimpleShareWPF.Constant;
-using GET = SimpleShareWPF.Properties.Resources;
-using SimpleShareWPF.WPFForm.Viewer;
 using Path = System.Windows.Shapes.Path;
 using System.Windows.Interop;
-using SimpleShareWPF.GoogleDrive;
 using SimpleShareWPF.engine;
-using SimpleShareWPF.Azure;
-using SimpleShareWPF.WPFForm.MyAccount;
-using SimpleShareWPF.DropBox;
-using SimpleShareWPF.AmazonS3;
-using SimpleShareWPF.OneDrive;
 using SimpleShareWPF.TagsModel;
 using System.Windows.Media.Effects;
-using SimpleShareWPF.Helpers.APIManager;
 
 namespace SimpleShareWPF.WPFForm
 {

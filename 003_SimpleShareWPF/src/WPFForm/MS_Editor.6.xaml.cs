@@ -1,12 +1,4 @@
 using DrawToolsLib;
-using DrawToolsWPF;
-using NLog;
-using SimpleScreenRecorder;
-using SimpleScreenRecorder.Utilities;
-using SimpleScreenRecorder.Utilities.YoutubeHelper;
-using SimpleShare.Business;
-using SimpleShare.Business.Delegate;
-using SimpleShareWPF.Authentication;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.RenameAndTagging;
@@ -17,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static SimpleShareWPF.FirstTimeTourWindow;
 
 namespace SimpleShareWPF.WPFForm
 {

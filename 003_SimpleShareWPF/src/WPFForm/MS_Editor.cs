@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using SimpleShareWPF.engine.SSTransactionManager;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.RenameAndTagging;
 using SimpleShareWPF.TagsModel;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using NLog;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.engine;

@@ -1,10 +1,5 @@
 using DrawToolsLib;
-using SimpleShareWPF.BusinessLogic;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.ImageLogic;
-using SimpleShareWPF.Logic;
-using SimpleShareWPF.Properties;
-using SimpleShareWPF.WPFForm.DynamicControls;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using CSharpAnalytics;
 using DrawToolsLib;
-using DrawToolsWPF;
 using SimpleShareWPF.WPFForm;
 using System;
 using System.ComponentModel;
@@ -13,7 +12,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using SimpleShareWPF.ExtendedToolkit;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Helpers;

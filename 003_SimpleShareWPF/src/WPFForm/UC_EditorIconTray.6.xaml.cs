@@ -1,15 +1,6 @@
-using DrawToolsWPF;
-using IcsUtilities.Properties;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using NLog;
-using ScreenVideoRecorder;
-using SimpleShareWPF.Connector;
-using SimpleShareWPF.Controller;
-using SimpleShareWPF.Entity;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Models;
-using SimpleShareWPF.Util;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows;
@@ -24,7 +15,6 @@ using Application = System.Windows.Application;
 using Brushes = System.Windows.Media.Brushes;
 using Cursors = System.Windows.Input.Cursors;
 using Image = System.Windows.Controls.Image;
-using NMessageBox = NoTryCatch.MessageBox;
 using Point = System.Windows.Point;
 using Rectangle = System.Windows.Shapes.Rectangle;
 

@@ -16,8 +16,6 @@ using SimpleShareWPF.Dialog;
 using DrawToolsLib;
 using SimpleShareWPF.Video_Annotation;
 using SimpleShareWPF.Gif.View;
-using Microsoft.Win32.TaskScheduler;
-using SimpleShareWPF.WPFForm.VideoControl;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 

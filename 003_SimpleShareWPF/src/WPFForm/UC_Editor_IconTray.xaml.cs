@@ -2,7 +2,6 @@ using DrawToolsLib;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Gif.View;
-using SimpleShareWPF.GoogleAnalytics;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Video_Annotation;
 using System;

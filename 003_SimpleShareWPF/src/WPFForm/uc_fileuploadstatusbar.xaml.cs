@@ -5,7 +5,6 @@ namespace SimpleShareWPF.WPFForm
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using SimpleShareWPF.WPFForm.Ecx;
     using SimpleShareWPF.Helpers;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using TinyTakeAnalytics;
 
 namespace SimpleShareWPF.engine
 {

@@ -1,4 +1,3 @@
-using TinyTakeAnalytics;
 
 namespace SimpleShareWPF.engine
 {

@@ -1,11 +1,8 @@
 namespace SimpleShareWPF.engine
 {
     using DordaTix.HTTP;
-    using SimpleShareWPF.JSON;
     using SimpleShareWPF.Notification;
     using SimpleShareWPF.Parsing;
-    using SimpleShareWPF.Transactions;
-    using SimpleShareWPF.Utility;
     using SimpleShareWPF.WPFForm.History;
     using System;
     using System.Collections.Generic;

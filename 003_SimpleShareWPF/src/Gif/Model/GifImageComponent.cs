@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using SimpleShareWPF.DrawingCanvasUtility;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.WPFForm;
 using System.Xml.Serialization;

@@ -1,34 +1,13 @@
 #region Using Directives
 
-using AForge.Imaging;
 using AForge.Imaging.Filters;
-using AForge.Video.DirectShow;
-using DrawTools;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NLog.Config;
-using NLog.Targets;
-using SimpleShareWPF.bearKidsTeam;
-using SimpleShareWPF.bitlyClass;
-using SimpleShareWPF.bitlyURLShorten;
-using SimpleShareWPF.Broadcast;
-using SimpleShareWPF.Broadcast.View;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.controls;
-using SimpleShareWPF.DataAccess;
-using SimpleShareWPF.Dropbox;
-using SimpleShareWPF.EmbedLinkYoutubeClass;
 using SimpleShareWPF.engine;
-using SimpleShareWPF.FloatingAction;
-using SimpleShareWPF.GoogleAnalytics;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Helpers.Drive_API;
-using SimpleShareWPF.Helpers.DropBoxAPI;
-using SimpleShareWPF.Helpers.GoogleDriveAPI;
-using SimpleShareWPF.Helpers.ImageURLShortenerAPIs;
-using SimpleShareWPF.Helpers.YoutubeAPI;
 using System;
 using System.ComponentModel;
 using System.Drawing.Imaging;
@@ -42,18 +21,12 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using TinyTakeAnalytics.Constants;
 using WinInterop = System.Windows.Interop;
 using Path = System.IO.Path;
 using ToolTip = System.Windows.Controls.ToolTip;
-using WPFScreenHelperClass;
-using WPFScreenHelperClass.Screen;
 using System.Resources;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.WPFForm.History;
-using SimpleShareWPF.GoogleDrive;
-using SimpleShareWPF.Gif.Contracts;
-using SimpleShareWPF.GoogleDrive.View;
 
 #endregion Using Directives
 

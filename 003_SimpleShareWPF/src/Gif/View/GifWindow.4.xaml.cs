@@ -3,11 +3,9 @@ using SimpleShareWPF.engine;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Gif.ViewModel;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.LoginV2;
 using SimpleShareWPF.Parsing;
 using SimpleShareWPF.RenameAndTagging;
 using SimpleShareWPF.TagsModel;
-using SimpleShareWPF.ThirdParty.GoogleAPI;
 using SimpleShareWPF.WPFForm;
 using SimpleShareWPF.WPFForm.History;
 using System;
@@ -21,8 +19,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO;
 using System.Windows.Controls.Primitives;
-using SimpleShareWPF.Mappers;
-using NLog.Targets;
 
 namespace SimpleShareWPF.Gif.View
 {

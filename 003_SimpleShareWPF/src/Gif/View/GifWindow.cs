@@ -1,12 +1,8 @@
 using AForge.Video.FFMPEG;
-using NLog;
-using SimpleShareWPF.CNGE_Library;
 using SimpleShareWPF.Constant;
-using SimpleShareWPF.Controller;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Gif.ViewModel;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Properties;
 using SimpleShareWPF.VideoMediaPlayer;
 using SimpleShareWPF.WPFForm;
 using SimpleShareWPF.WPFForm.History;
@@ -26,11 +22,8 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using DrawToolsLib;
 using System.Security.Cryptography;
-using SimpleShareWPF.Slideshow;
-using SimpleShareWPF.AutoUpload;
 using SimpleShareWPF.Gif;
 using SimpleShareWPF.RenameAndTagging;
-using SimpleShareWPF.VideoEditór;
 using System.Windows.Media.Imaging;
 
 namespace SimpleShareWPF.Gif.View

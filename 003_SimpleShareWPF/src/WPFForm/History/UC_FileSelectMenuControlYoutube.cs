@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SimpleShareWPF.Properties;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Configuration;

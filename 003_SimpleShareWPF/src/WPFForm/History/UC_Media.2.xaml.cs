@@ -12,13 +12,10 @@ using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.RenameAndTagging;
 using SimpleShareWPF.TagsModel;
-using SimpleShareWPF.WPFForm.FilterTags;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls.Primitives;
 using System.Windows.Forms.Integration;
-using SimpleShareWPF.VideoEditor.Capture;
-using SimpleShareWPF.VideoEditor.Service;
 using MediaList = System.Windows.Controls.ListView;
 using UserControl = System.Windows.Controls.UserControl;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ScreenShot.History.UC;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.History;
 using SimpleShareWPF.TagsModel;
 
 namespace SimpleShareWPF.WPFForm.History

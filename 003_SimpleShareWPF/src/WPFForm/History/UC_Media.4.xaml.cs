@@ -2,7 +2,6 @@ namespace SimpleShareWPF.WPFForm.History
 {
     using Helpers;
     using Newtonsoft.Json.Linq;
-    using RenameAndTagging;
     using System;
     using System.ComponentModel;
     using System.Data;
@@ -10,16 +9,13 @@ namespace SimpleShareWPF.WPFForm.History
     using System.Windows.Controls;
     using SimpleShareWPF.engine;
     using Constant;
-    using SimpleShareWPF.MainUI;
     using SimpleShareWPF.TagsModel;
     using System.Threading;
     using System.IO;
     using System.Linq;
     using System.Windows.Forms;
-    using SimpleShareVideoCapture.SWFCapture;
     using System.Windows.Media.Animation;
     using System.Windows.Shapes;
-    using SimpleShareWPF.MainUI.Window;
     using Path = System.IO.Path;
 
     public partial class UC_Media : System.Windows.Controls.UserControl, IDisposable, INotifyPropertyChanged

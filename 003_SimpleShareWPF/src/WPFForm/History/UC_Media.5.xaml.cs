@@ -15,11 +15,8 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
-using SimpleShareWPF.Models;
-using SimpleShareWPF.MoreMenuItem;
 using SimpleShareWPF.Parsing;
 using SimpleShareWPF.RenameAndTagging;
-using SimpleShareWPF.ReUsableBtns;
 using SimpleShareWPF.TagsModel;
 namespace SimpleShareWPF.WPFForm.History {
 	using Constant = SimpleShareWPF.Constant.Constant;

@@ -16,10 +16,7 @@ using SimpleShareWPF.Helpers;
 using Microsoft.Win32;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Parsing;
-using TinyTake.WPF;
 using System.Timers;
-using SimpleShareWPF.MiniViewer;
-using SimpleShareWPF.Parameter;
 using SimpleShareWPF.Configuration;
 using Drawing = System.Drawing;
 
