@@ -216,16 +216,16 @@ namespace SimpleShareWPF
                     FileInfo[] files = directory.GetFiles();
                     foreach (FileInfo thefile in files)
                     {
-                        // One file is picked as the image by its extension, and every other file
-                        // except the .tinytake one becomes the XML. If several match, the last in
-                        // enumeration order wins.
+                        // The drawings file ("data") has no extension; the other file besides the
+                        // .tinytake one is the image. If several match, the last in enumeration
+                        // order wins.
                         if (thefile.Extension == "".ToLower())
                         {
-                            imageFile = thefile.FullName;
+                            xmlFile = thefile.FullName;
                         }
                         else if (thefile.Extension != "".ToLower() && thefile.Extension != ".tinytake")
                         {
-                            xmlFile = thefile.FullName;
+                            imageFile = thefile.FullName;
                         }
                     }
                     mS_Editor.LoadProject(imageFile, xmlFile, tags, fileID);

@@ -361,7 +361,7 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
         {
             try
             {
-                MS_Settings settingsForm = new MS_Settings();
+                MS_Setting settingsForm = new MS_Setting();
                 // SaveHotKey returns false when the app's hotkeys cannot all be saved, which is
                 // read as a clash with another shortcut.
                 return !settingsForm.SaveHotKey();
@@ -453,7 +453,7 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
                         template.Shortcut = shortcut;
 
                         var instance = AppConfig.GetInstance();
-                        instance.FixedRegionTemplates = windowTemplates;
+                        instance.FixedRegionTemplates = windowTemplates.ToList();
                         instance.FixedRegionTemplates = instance.FixedRegionTemplates.OrderBy(x => x.Width)
                                     .ThenBy(x => x.Height)
                                     .ToList(); 
@@ -484,7 +484,7 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
                         template.Shortcut = shortcut;
 
                         var instance = AppConfig.GetInstance();
-                        instance.FixedRegionTemplates = windowTemplates;
+                        instance.FixedRegionTemplates = windowTemplates.ToList();
                         instance.FixedRegionTemplates = instance.FixedRegionTemplates.OrderBy(x => x.Width)
                                     .ThenBy(x => x.Height)
                                     .ToList();

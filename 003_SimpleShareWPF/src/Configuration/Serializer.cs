@@ -166,5 +166,59 @@ namespace SimpleShareWPF.Configuration
                 }
             }
         }
+
+        /// <summary>
+        /// Same contract as ReadDocumentsConfig, for the application settings (config.dat).
+        /// </summary>
+        public AppConfig ReadAppConfig(string AppConfig_FilePAth)
+        {
+            FileStream Filestream = null;
+            try
+            {
+                if (!File.Exists(AppConfig_FilePAth))
+                {
+                    return new AppConfig();
+                }
+                Filestream = new FileStream(AppConfig_FilePAth, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                XmlTextReader oReader = new XmlTextReader(Filestream);
+                oReader.XmlResolver = null;
+                return (AppConfig)new XmlSerializer(typeof(AppConfig)).Deserialize(oReader);
+            }
+            catch
+            {
+                return null;
+            }
+            finally
+            {
+                if (Filestream != null)
+                    Filestream.Close();
+            }
+        }
+
+        /// <summary>
+        /// Same truncating write as SaveSettingConfig, for the application settings.
+        /// </summary>
+        public bool SaveAppConfig(AppConfig moAppConfig, string AppConfig_FilePAth)
+        {
+            TextWriter oTextWriter = null;
+            try
+            {
+                oTextWriter = new StreamWriter(new FileStream(AppConfig_FilePAth, FileMode.Create, FileAccess.ReadWrite, FileShare.Read));
+                new XmlSerializer(typeof(AppConfig)).Serialize(oTextWriter, moAppConfig, new XmlSerializerNamespaces());
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                if (oTextWriter != null)
+                {
+                    oTextWriter.Flush();
+                    oTextWriter.Close();
+                }
+            }
+        }
     }
 }

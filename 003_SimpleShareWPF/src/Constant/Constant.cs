@@ -7,8 +7,8 @@ using Google.Apis.Auth.OAuth2;
 using SimpleShareWPF.Helpers;
 using Path = System.IO.Path;
 using MS_AfterSignUp = SimpleShareWPF.WPFForm.MS_AfterSignUp;
-using MS_About = SimpleShareWPF.WPFForm.MS_About;
-using MS_Settings = SimpleShareWPF.WPFForm.MS_Settings;
+using MS_About = SimpleShareWPF.AboutForm;
+using MS_Settings = SimpleShareWPF.WPFForm.MS_Setting;
 using MS_SignUp = SimpleShareWPF.WPFForm.MS_SignUp;
 
 namespace SimpleShareWPF.Constant
@@ -636,6 +636,7 @@ namespace SimpleShareWPF.Constant
         public static int DROPIMAGETIME = 50;
         public static bool ENABLEDEBUGLOGS = false;
         public static bool AUTOUPLOADDIALOG = false;
+        public static bool CompressVideo_EveryTime = false;
         public static bool FORCEUPGRADE = false;
         public static bool SHOWRELEASENOTES = false;
         /// <summary>
@@ -828,6 +829,14 @@ namespace SimpleShareWPF.Constant
         /// Despite the field name, the value is the https scheme prefix.
         /// </summary>
         public static string HTTP = "https://";
+        public const string EMPTY = "";
+        /// <summary>
+        /// HTTP methods of the requests sent to the server.
+        /// </summary>
+        public const string GET = "GET";
+        public const string POST = "POST";
+        public const string PUT = "PUT";
+        public const string DELETE = "DELETE";
         public static string VIDEOTHUMBNAIL = "out.png";
         public static string YOUTUBEPAGETOKEN = "";
         /// <summary>
@@ -975,6 +984,7 @@ namespace SimpleShareWPF.Constant
         /// </summary>
         public enum MediaMode
         {
+            NOTSET = -1,
             All_Media = 0,
             Only_Images = 4,
             Only_Videos = 6,

@@ -119,7 +119,8 @@ namespace SimpleShareWPF.Helpers
                 //unregister all hotkeys for capture template
                 foreach (var hotkeyId in toUpdate.Value)
                 {
-                    UnregisterHotkey(hotkeyId, ref hotKeyCounter);
+                    int id = hotkeyId;
+                    UnregisterHotkey(handle, ref id);
                 }
                 FixedRegionHotkeyRegistry.Remove(toUpdate.Key);
                 //if hotkey deleted then don't register the hotkey again

@@ -1,3 +1,4 @@
+using ScreenCapture.Native;
 using SimpleShareWPF.Constant;
 using System;
 using System.Collections.Generic;

@@ -78,7 +78,7 @@ namespace SimpleShareWPF.TagsModel
         }
         public int GetHashCode(Hashtag obj)
         {
-            return (obj != null) ? obj.hashTag.GetHashCode() : 0;
+            return (obj != null) ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj.hashTag) : 0;
         }
     }
     public class HashtagDataset : LeastRecentlyUsedSearchDataCache<Hashtag, HashtagEqualityComparer>

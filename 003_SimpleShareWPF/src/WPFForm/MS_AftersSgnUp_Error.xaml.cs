@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Text.RegularExpressions;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Configuration;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.Helpers;
 
 namespace SimpleShareWPF.WPFForm

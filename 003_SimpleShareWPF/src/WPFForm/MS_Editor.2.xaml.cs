@@ -14,6 +14,7 @@ using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
 using MessageBox = System.Windows.MessageBox; 
+using MS_About = SimpleShareWPF.AboutForm;
 
 namespace SimpleShareWPF.WPFForm
 {

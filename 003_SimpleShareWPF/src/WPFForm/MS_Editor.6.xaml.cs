@@ -1,6 +1,7 @@
 using DrawToolsLib;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.RenameAndTagging;
 using SimpleShareWPF.TagsModel;
 using System;

@@ -26,6 +26,7 @@ using System.Windows.Media.Effects;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
+using SimpleShareWPF.Dialog;
 using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;
 using Rectangle = System.Drawing.Rectangle;
@@ -52,7 +53,7 @@ namespace SimpleShareWPF.WPFForm
         private void SubscribeToEvents()
         {
             //For window resize event
-            SizeChanged += MS_Editor_SizeChanged;
+            SizeChanged += Window_SizeChanged;
 
             //Notify to editor when selected tool didn't draw anythings
             drawingCanvas.MouseUp -= Uc_IconTray.CheckTool_Selected;

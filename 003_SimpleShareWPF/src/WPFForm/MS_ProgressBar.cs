@@ -5,6 +5,7 @@ using System.Windows.Media;
 using SimpleShareWPF.Constant;
 using SimpleShareWPF.WPFForm.History;
 using SimpleShareWPF.Helpers;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.VideoRecording;
 using System.Threading;
 using SimpleShareWPF.Gif.View;

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.engine;
 
 namespace SimpleShareWPF.WPFForm {

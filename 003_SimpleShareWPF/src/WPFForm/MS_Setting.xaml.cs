@@ -2,6 +2,8 @@ namespace SimpleShareWPF.WPFForm
 {
     using SimpleShareWPF.Configuration;
     using SimpleShareWPF.Constant;
+    using SimpleShareWPF.Dialog;
+    using SimpleShareWPF.WPFForm.History;
     using SimpleShareWPF.Helpers;
     using System;
     using System.Windows;
@@ -514,7 +516,7 @@ namespace SimpleShareWPF.WPFForm
             }
         }
 
-        private bool SaveHotKey()
+        public bool SaveHotKey()
         {
             string hotkeyRegion = string.Empty;
             string hotkeyWindow = string.Empty;
@@ -750,6 +752,23 @@ namespace SimpleShareWPF.WPFForm
             }
         }
 
+        /// <summary>
+        /// Shows this window as the one open settings window (Constant.setting), on the account
+        /// tab with the signed-in user's details when there is a session.
+        /// </summary>
+        public void Init()
+        {
+            AppConfig conf = AppConfig.GetInstance();
+            if (conf.SessionCookie.Length > 0)
+            {
+                post_Login(conf.UserId, conf.Password, conf.ServerURL, conf.UserName, conf.ProfilePic, conf.Email, conf.SessionCookie);
+            }
+            Constant.setting = this;
+            System.Windows.Forms.Integration.ElementHost.EnableModelessKeyboardInterop(this);
+            Show();
+            Activate();
+        }
+
         public void pre_Login(bool UploadingPause)
         {
             this.UploadingPause = UploadingPause;
@@ -796,6 +815,7 @@ namespace SimpleShareWPF.WPFForm
         private void label1_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             AppConfig Accountconf = AppConfig.GetInstance();
+            MS_CaptureHistory.Instance.uC_Login.LogoutRequest(Accountconf);
             Accountconf.HistoryURL = string.Empty;
             Accountconf.ID = 0;
             Accountconf.ProfilePic = string.Empty;
@@ -1130,7 +1150,7 @@ namespace SimpleShareWPF.WPFForm
             }
         }
 
-        private void manager_CheckForUpdated(string version_Found, string URL, string app_version, bool error, string error_string)
+        private void manager_CheckForUpdated(string version_Found, string URL, string app_version, bool error, string error_string, string foreceUpgrade, string crc)
         {
             this.Dispatcher.BeginInvoke(new UpdateUIDelegate(delegate
             {
@@ -1150,7 +1170,7 @@ namespace SimpleShareWPF.WPFForm
                         {
                             try
                             {
-                                string[] Files = Directory.GetFiles(Constant.Path_ApplicationData);
+                                string[] Files = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Upgrade.exe");
                                 foreach (var item in Files)
                                 {
                                     FileInfo fi = new FileInfo(item);

@@ -16,6 +16,7 @@ using System.Windows.Threading;
 using CSharpAnalytics;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Video;
@@ -53,7 +54,7 @@ namespace SimpleShareWPF.WPFForm
 
         private MS_Editor mS_Editor = null;
 
-        private MS_Settings mS_settings = null;
+        private MS_Setting mS_settings = null;
 
         private MS_Uploader mS_Uploader = null;
         private VideoControlStrip controlStrip = null;
@@ -262,7 +263,7 @@ namespace SimpleShareWPF.WPFForm
         {
             if (Constant.Constant.SignUp == null)
             {
-                var win = new MS_SignUp(this);
+                var win = new MS_SignUp();
                 ElementHost.EnableModelessKeyboardInterop(win);
                 win.Show();
             }
@@ -575,11 +576,15 @@ namespace SimpleShareWPF.WPFForm
                         }
                         if (this.mS_Editor != null)
                         {
-                            this.mS_Editor.btn_Upload_MouseLeftButtonDown(null, null);
+                            this.mS_Editor.UploadImageToServer(true, null);
                         }
                         if (this.controlStrip != null)
                         {
                             this.controlStrip.image_upload_MouseLeftButtonDown(null, null);
+                        }
+                        if (this.mS_Uploader != null)
+                        {
+                            this.mS_Uploader.Checkfile(Constant.Constant.Runtime_ArgumentList);
                         }
                         var isFirstLogin = appConfig.IsFirstLogin.ToString();
                         try
@@ -592,7 +597,7 @@ namespace SimpleShareWPF.WPFForm
                             if (isFirstLogin.Contains("Y"))
                             {
                                 Hide();
-                                var mS_setPassword = new MS_SetPassword(this, textBox_emailid.Text,
+                                var mS_setPassword = new MS_SetPassword(textBox_emailid.Text,
                                     textBox_password.Password, textBox_domainUrl.Text);
                                 mS_setPassword.ShowDialog();
                             }

@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -191,68 +192,68 @@ namespace SimpleShareWPF.WPFForm
         private void InitializeComponent()
         {
             // Actions
-            buttonToolPointer = CreateToolImage("buttonToolPointer");
+            buttonToolPointer = CreateToolImage("buttonToolPointer", "Pointer");
             buttonToolPointer.PreviewMouseDown += ToolMouseUp;
             Border_Pointer = new Border { Name = "Border_Pointer", Child = buttonToolPointer };
 
-            btn_undo = CreateToolImage("btn_undo");
+            btn_undo = CreateToolImage("btn_undo", "Undo");
             btn_undo.PreviewMouseDown += ToolMouseUp_Undo;
             Border_btnUndo = new Border { Name = "Border_btnUndo", Child = btn_undo };
 
-            btn_redo = CreateToolImage("btn_redo");
+            btn_redo = CreateToolImage("btn_redo", "Redo");
             btn_redo.PreviewMouseDown += ToolMouseUp_Redu;
             Border_btnRedo = new Border { Name = "Border_btnRedo", Child = btn_redo };
 
             gridActions = PlaceInColumns(new Grid { Name = "gridActions" }, Border_Pointer, Border_btnUndo, Border_btnRedo);
 
             // Shapes
-            buttonToolRectangle = CreateToolImage("buttonToolRectangle");
+            buttonToolRectangle = CreateToolImage("buttonToolRectangle", "Rectangle");
             buttonToolRectangle.PreviewMouseDown += ToolMouseUp;
             Border_Rectangle = new Border { Name = "Border_Rectangle", Child = buttonToolRectangle };
 
-            buttonToolEllipse = CreateToolImage("buttonToolEllipse");
+            buttonToolEllipse = CreateToolImage("buttonToolEllipse", "Ellipse");
             buttonToolEllipse.PreviewMouseDown += ToolMouseUp;
             Border_Ellipse = new Border { Name = "Border_Ellipse", Child = buttonToolEllipse };
 
-            buttonToolLine = CreateToolImage("buttonToolLine");
+            buttonToolLine = CreateToolImage("buttonToolLine", "Line");
             buttonToolLine.PreviewMouseDown += ToolMouseUp;
             Border_Line = new Border { Name = "Border_Line", Child = buttonToolLine };
 
-            buttonToolPencil = CreateToolImage("buttonToolPencil");
+            buttonToolPencil = CreateToolImage("buttonToolPencil", "PolyLine");
             buttonToolPencil.PreviewMouseDown += ToolMouseUp;
             Border_PolyLine = new Border { Name = "Border_PolyLine", Child = buttonToolPencil };
 
             gridShapes = PlaceInColumns(new Grid { Name = "gridShapes" }, Border_Rectangle, Border_Ellipse, Border_Line, Border_PolyLine);
 
             // Annotations
-            buttonToolText = CreateToolImage("buttonToolText");
+            buttonToolText = CreateToolImage("buttonToolText", "Text");
             buttonToolText.PreviewMouseDown += ToolMouseUp;
             Border_Text = new Border { Name = "Border_Text", Child = buttonToolText };
 
-            buttonToolArrow = CreateToolImage("buttonToolArrow");
+            buttonToolArrow = CreateToolImage("buttonToolArrow", "Arrow");
             buttonToolArrow.PreviewMouseDown += ToolMouseUp;
             Border_Arrow = new Border { Name = "Border_Arrow", Child = buttonToolArrow };
 
-            buttonToolTextArrow = CreateToolImage("buttonToolTextArrow");
+            buttonToolTextArrow = CreateToolImage("buttonToolTextArrow", "TextArrow");
             buttonToolTextArrow.PreviewMouseDown += ToolMouseUp;
             Border_TextArrow = new Border { Name = "Border_TextArrow", Child = buttonToolTextArrow };
 
-            buttonToolNumbering = CreateToolImage("buttonToolNumbering");
+            buttonToolNumbering = CreateToolImage("buttonToolNumbering", "Numbering");
             buttonToolNumbering.PreviewMouseDown += ToolMouseUp;
             Border_Numbering = new Border { Name = "Border_Numbering", Child = buttonToolNumbering };
 
             gridAnnotations = PlaceInColumns(new Grid { Name = "gridAnnotations" }, Border_Text, Border_Arrow, Border_TextArrow, Border_Numbering);
 
             // Effects
-            buttonToolBlur = CreateToolImage("buttonToolBlur");
+            buttonToolBlur = CreateToolImage("buttonToolBlur", "Blur");
             buttonToolBlur.PreviewMouseDown += ToolMouseUp;
             Border_btnBlur = new Border { Name = "Border_btnBlur", Child = buttonToolBlur };
 
-            buttonToolCrop = CreateToolImage("buttonToolCrop");
+            buttonToolCrop = CreateToolImage("buttonToolCrop", "Crop");
             buttonToolCrop.PreviewMouseDown += buttonToolCrop_MouseLeftButtonUp;
             Border_btnCrop = new Border { Name = "Border_btnCrop", Child = buttonToolCrop };
 
-            buttonToolHighLighter = CreateToolImage("buttonToolHighLighter");
+            buttonToolHighLighter = CreateToolImage("buttonToolHighLighter", "Highlighter");
             buttonToolHighLighter.PreviewMouseDown += ToolMouseUp;
             Border_btnHighLighter = new Border { Name = "Border_btnHighLighter", Child = buttonToolHighLighter };
 
@@ -262,12 +263,12 @@ namespace SimpleShareWPF.WPFForm
             buttonToolMagnifier.MouseLeftButtonUp += ButtonToolMagnifier_OnPreviewMouseUp;
             Border_Magnifier = new Border { Name = "Border_Magnifier", Child = buttonToolMagnifier };
 
-            buttonToolEraser = CreateToolImage("buttonToolEraser");
+            buttonToolEraser = CreateToolImage("buttonToolEraser", "Eraser");
             buttonToolEraser.MouseLeftButtonUp += buttonToolEraser_MouseLeftButtonUp;
             Border_Eraser = new Border { Name = "Border_Eraser", Child = buttonToolEraser };
 
-            buttonToolWatermark = CreateToolImage("buttonToolWatermark");
-            buttonToolWatermarkDownArrow = CreateToolImage("buttonToolWatermarkDownArrow");
+            buttonToolWatermark = CreateToolImage("buttonToolWatermark", "Watermark");
+            buttonToolWatermarkDownArrow = CreateToolImage("buttonToolWatermarkDownArrow", "Watermark");
             var watermarkPanel = new StackPanel { Orientation = Orientation.Horizontal };
             watermarkPanel.Children.Add(buttonToolWatermark);
             watermarkPanel.Children.Add(buttonToolWatermarkDownArrow);
@@ -424,7 +425,7 @@ namespace SimpleShareWPF.WPFForm
             _menuEmail = new MenuItem { Name = "_menuEmail" };
             _menuEmail.Items.Add(_menuEmailAsAttachment);
             _menuEmail.Items.Add(_menuEmailAsLink);
-            _menuPrint = new MenuItem { Name = "_menuPrint" };
+            _menuPrint = new MenuItem { Name = "_menuPrint", Command = ApplicationCommands.Print };
             mnuMoreMenu = new MenuItem { Name = "mnuMoreMenu" };
             mnuMoreMenu.Items.Add(mnuCopyToClip);
             mnuMoreMenu.Items.Add(mnuUploadYoutube);
@@ -466,7 +467,7 @@ namespace SimpleShareWPF.WPFForm
             btn_Crop.Click += Button_Click;
             btn_Crop_Cancle = new Button { Name = "btn_Crop_Cancle" };
             btn_Crop_Cancle.Click += btn_Crop_Cancle_Click;
-            Crop_Tray = PlaceInColumns(new Grid { Name = "Crop_Tray" }, btn_Crop, btn_Crop_Cancle);
+            Crop_Tray = PlaceInColumns(new Grid { Name = "Crop_Tray", Visibility = Visibility.Collapsed }, btn_Crop, btn_Crop_Cancle);
 
             // Eraser popup
             var eraserClose = new Image();
@@ -475,7 +476,8 @@ namespace SimpleShareWPF.WPFForm
             imgEraserMinus.MouseLeftButtonUp += ImgEraserMinus_OnMouseLeftButtonUp;
             gridEraserMinus = new Grid { Name = "gridEraserMinus" };
             gridEraserMinus.Children.Add(imgEraserMinus);
-            var eraserSizeSlider = new Slider();
+            var eraserSizeSlider = new Slider { Minimum = 2, Maximum = 10 };
+            eraserSizeSlider.SetBinding(RangeBase.ValueProperty, new Binding("EraserSize") { Source = this });
             eraserSizeSlider.PreviewMouseUp += EraserSizeSlider_OnPreviewMouseUp;
             imgEraserPlus = new Image { Name = "imgEraserPlus" };
             imgEraserPlus.MouseLeftButtonUp += ImgEraserPlus_OnMouseLeftButtonUp;
@@ -491,7 +493,8 @@ namespace SimpleShareWPF.WPFForm
             imgMagnifyMinus.MouseLeftButtonUp += ImgMagnifyMinus_OnMouseLeftButtonUp;
             gridMagnifyMinus = new Grid { Name = "gridMagnifyMinus" };
             gridMagnifyMinus.Children.Add(imgMagnifyMinus);
-            magnifyScaleSlider = new Slider { Name = "magnifyScaleSlider" };
+            magnifyScaleSlider = new Slider { Name = "magnifyScaleSlider", Minimum = 100, Maximum = 500 };
+            magnifyScaleSlider.SetBinding(RangeBase.ValueProperty, new Binding("MagnifyingScale") { Source = this });
             magnifyScaleSlider.PreviewMouseUp += MagnifyScaleSlider_OnPreviewMouseUp;
             imgMagnifyPlus = new Image { Name = "imgMagnifyPlus" };
             imgMagnifyPlus.MouseLeftButtonUp += ImgMagnifyPlus_OnMouseLeftButtonUp;
@@ -510,7 +513,7 @@ namespace SimpleShareWPF.WPFForm
             zoomoutimage.MouseLeave += zoomoutimage_MouseLeave;
             thicknessIn = new Grid { Name = "thicknessIn" };
             thicknessIn.Children.Add(zoomoutimage);
-            sliderScale = new Slider { Name = "sliderScale" };
+            sliderScale = new Slider { Name = "sliderScale", Maximum = 15 };
             sliderScale.PreviewMouseUp += MySliderThickness_DragCompleted;
             sliderScale.ValueChanged += sliderScale_ValueChanged;
             zoominimage = new Image { Name = "zoominimage" };
@@ -528,7 +531,7 @@ namespace SimpleShareWPF.WPFForm
             popup = new Popup { Name = "popup", Child = SaveAndShareTooltipPopup };
 
             // Text popup
-            comboFonts = new ComboBox { Name = "comboFonts" };
+            comboFonts = new ComboBox { Name = "comboFonts", SelectedValuePath = "Source" };
             comboFonts.SelectionChanged += comboFonts_SelectionChanged;
             FontSizeInimage = new Image { Name = "FontSizeInimage" };
             FontSizeInimage.MouseLeftButtonUp += zoomoutimahe_MouseLeftButtonUp;
@@ -536,7 +539,7 @@ namespace SimpleShareWPF.WPFForm
             FontSizeInimage.MouseLeave += zoomoutimage_MouseLeave;
             FontSizeIn = new Grid { Name = "FontSizeIn" };
             FontSizeIn.Children.Add(FontSizeInimage);
-            sliderScaleFontSize = new Slider { Name = "sliderScaleFontSize" };
+            sliderScaleFontSize = new Slider { Name = "sliderScaleFontSize", Maximum = 72 };
             sliderScaleFontSize.PreviewMouseUp += MySlider_DragCompleted;
             sliderScaleFontSize.ValueChanged += sliderScaleFontSize_ValueChanged;
             FontSizeOutimage = new Image { Name = "FontSizeOutimage" };
@@ -601,6 +604,8 @@ namespace SimpleShareWPF.WPFForm
 
             // Slideshow size popup
             slideShowSizeList = new ListView { Name = "slideShowSizeList" };
+            slideShowSizeList.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("SlideshowOutputResolutionList") { Source = this });
+            slideShowSizeList.SetBinding(Selector.SelectedItemProperty, new Binding("SelectedSlideshowOutputResolution") { Source = this });
             slideShowSizeList.SelectionChanged += SlideshowOutput_SelectionChanged;
             var customizeText = new TextBlock();
             customizeText.MouseLeftButtonUp += CustomizeSlideshowOutput_MouseLeftButtonUp;
@@ -630,11 +635,11 @@ namespace SimpleShareWPF.WPFForm
         /// Creates a tool icon with the shared hover handlers. Tools built with a plain new Image,
         /// such as the magnifier, get no such hover handling.
         /// </summary>
-        private Image CreateToolImage(string name)
+        private Image CreateToolImage(string name, string tag)
         {
-            // The Name is set here because the tool icons all share one set of hover handlers and
-            // several share ToolMouseUp.
-            var image = new Image { Name = name };
+            // The tool icons share one set of hover handlers and several share ToolMouseUp: they
+            // tell the tools apart by the Tag, which ToolMouseUp parses as a ToolType name.
+            var image = new Image { Name = name, Tag = tag };
             image.MouseEnter += ToolMouseEnter;
             image.MouseLeave += ToolMouseLeave;
             return image;

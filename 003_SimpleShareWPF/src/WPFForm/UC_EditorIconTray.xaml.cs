@@ -28,6 +28,17 @@ namespace SimpleShareWPF.WPFForm
     {
         #region Variables
         /// <summary>
+        /// Which colour the palette sets: the line colour, the fill colour or the slideshow's
+        /// background colour.
+        /// </summary>
+        public enum SelctedMode
+        {
+            Border,
+            Fill,
+            BGColor
+        }
+
+        /// <summary>
         /// The field is public as well as the property, so callers can change the mode directly.
         /// Both read and write the same value.
         /// </summary>

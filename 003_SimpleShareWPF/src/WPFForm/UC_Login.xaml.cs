@@ -1,5 +1,6 @@
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Video;
@@ -30,7 +31,7 @@ namespace SimpleShareWPF.WPFForm
         string session_id = string.Empty;
 
         MS_Editor mS_Editor = null;
-        MS_Settings mS_settings = null;
+        MS_Setting mS_settings = null;
         MS_Uploader mS_Uploader = null;
         VideoControlStrip controlStrip = null;
 
@@ -466,6 +467,8 @@ namespace SimpleShareWPF.WPFForm
                            mS_Editor.UploadImageToServer(true, null);
                        if (controlStrip != null)
                            controlStrip.image_upload_MouseLeftButtonDown(null, null);
+                       if (mS_Uploader != null)
+                           mS_Uploader.Checkfile(Constant.Constant.Runtime_ArgumentList);
 
                        var isfirstlogin = conf.IsFirstLogin.ToString();
                        try
@@ -555,6 +558,8 @@ namespace SimpleShareWPF.WPFForm
             MyPlan myPlan = MyPlan.Instance;
             if (myPlan != null)
                 myPlan.GetCurrentStatus_Time_Stograge();
+            FireConfigurationAPI();
+            SendRequest_InviteSignLink();
 
             captureHistory.RegisterAllShortcutKeysAndGetInvalidKeys();
         }
@@ -568,11 +573,11 @@ namespace SimpleShareWPF.WPFForm
                     string[] ss = conf.ServerURL.Split(new[] { '.' });
                     if (ss.Length != 0 && ((ss[ss.Length - 2].ToUpper().Equals(Constant.Constant.TinyTake_Upper)) || (ss[ss.Length - 2].ToUpper().Equals(Constant.Constant.TinyTakeQa_Upper))))
                     {
-                        Constant.Constant.IsRalvoLiaAccount = false;
+                        Constant.Constant.IsMangoAppAccount = false;
                     }
                     else
                     {
-                        Constant.Constant.IsRalvoLiaAccount = true;
+                        Constant.Constant.IsMangoAppAccount = true;
                     }
 
                 }

@@ -148,6 +148,8 @@ namespace SimpleShareWPF.WPFForm
             {
                 ShortcutGrid.ForceCursor = false;
                 SetBorderThickness(ShortcutBorder, false);
+                if (ShortcutSet != null)
+                    ShortcutSet(ShortcutName, Shortcut);
             }
 
 

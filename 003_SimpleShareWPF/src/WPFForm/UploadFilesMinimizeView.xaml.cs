@@ -32,10 +32,10 @@ namespace SimpleShareWPF.WPFForm
         /// CloseWindow and the copy button use it directly, so it must be non-null before an upload
         /// finishes.
         /// </summary>
-        private UploadFiles uploadFiles = null;
+        private MS_Uploader uploadFiles = null;
         private DispatcherTimer mobjTimerClose;
 
-        public UploadFilesMinimizeView(UploadFiles uploadFiles)
+        public UploadFilesMinimizeView(MS_Uploader uploadFiles)
         {
             this.uploadFiles = uploadFiles;
             InitializeComponent();

@@ -128,7 +128,7 @@ namespace SimpleShareWPF.WPFForm
                 // Failures are logged and swallowed, and the selector stays open with its current
                 // list.
                 Utilityhelper.WriteToLogFile("BrowseImages Watermark selector:::" + ex.Message,
-                    isWriteApplicationError: true, isWriteExceptionLog: true, LogType: Utilityhelper.LogType.Error);
+                    true, true, Utilityhelper.LogType.Error);
             }
         }
 
@@ -168,7 +168,7 @@ namespace SimpleShareWPF.WPFForm
             catch (Exception ex)
             {
                 Utilityhelper.WriteToLogFile("PopulateWithExistingWatermarks:::" + ex.Message,
-                   isWriteApplicationError: true, isWriteExceptionLog: true, LogType: Utilityhelper.LogType.Error);
+                   true, true, Utilityhelper.LogType.Error);
             }
         }
         /// <summary>
@@ -189,7 +189,7 @@ namespace SimpleShareWPF.WPFForm
             catch (Exception ex)
             {
                 Utilityhelper.WriteToLogFile("FixTinyTakeDefaultWatermarkPosition:::" + ex.Message,
-                   isWriteApplicationError: true, isWriteExceptionLog: true, LogType: Utilityhelper.LogType.Error);
+                   true, true, Utilityhelper.LogType.Error);
             }
         }
         private void CloseButtonClick(object sender, MouseButtonEventArgs e)

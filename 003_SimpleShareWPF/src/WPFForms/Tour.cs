@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using SimpleShareWPF.Configuration;
+using Settings = SimpleShareWPF.WPFForm.MS_Setting;
 
 namespace SimpleShareWPF.WPFForms
 {

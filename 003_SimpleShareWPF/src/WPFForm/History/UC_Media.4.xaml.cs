@@ -62,7 +62,7 @@ namespace SimpleShareWPF.WPFForm.History
             }
             catch (Exception ex)
             {
-                Utilityhelper.WriteToLogFile("Rename file API call from Capture History:" + ex.Message, isDebugLogEnabled: true, isSendErrorLog: true, LogType: Utilityhelper.LogType.Error);
+                Utilityhelper.WriteToLogFile("Rename file API call from Capture History:" + ex.Message, log: true, emailTransfer: true, logType: Utilityhelper.LogType.Error);
             }
         }
 
@@ -118,7 +118,7 @@ namespace SimpleShareWPF.WPFForm.History
             }
             catch (Exception ex)
             {
-                Utilityhelper.WriteToLogFile("Rename file API response processing in Capture History:" + ex.Message, isDebugLogEnabled: true, isSendErrorLog: true, LogType: Utilityhelper.LogType.Error);
+                Utilityhelper.WriteToLogFile("Rename file API response processing in Capture History:" + ex.Message, log: true, emailTransfer: true, logType: Utilityhelper.LogType.Error);
             }
         }
     }

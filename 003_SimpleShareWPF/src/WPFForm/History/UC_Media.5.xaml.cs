@@ -17,6 +17,7 @@ using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Parsing;
 using SimpleShareWPF.RenameAndTagging;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.TagsModel;
 namespace SimpleShareWPF.WPFForm.History {
 	using Constant = SimpleShareWPF.Constant.Constant;

@@ -583,7 +583,7 @@ namespace SimpleShareWPF.WPFForm.History
                     // of the upload.
                     if (!Constant.Constant.UNLINkYOUTUBE)
                     {
-                        if (AreSearchResultsVisible) this.CaptureHistory.UploadToYoutube(searchResultView, MasterList); else this.CaptureHistory.UploadToYoutube(listview, MasterList);
+                        if (AreSearchResultsVisible) this.CaptureHistory.UploadToYputube(searchResultView, MasterList); else this.CaptureHistory.UploadToYputube(listview, MasterList);
                     }
 
                     else

@@ -1,7 +1,6 @@
 using System;
 using System.IO.Pipes;
 using System.Text;
-using SimpleShareProxy;
 
 namespace SimpleShare.Forms
 {

@@ -1,0 +1,7 @@
+namespace SimpleShareWPF.Notification
+{
+    public enum NotificationEventTypes
+    {
+        LoginEvent
+    }
+}
