@@ -380,6 +380,9 @@ namespace DrawToolsLib
             };
             if (text != null)
             {
+                // The box keeps the text's width, so it wraps as the text does.
+                textBox.Width = Math.Max(text.Rectangle.Width + 2, 30);
+                textBox.TextWrapping = TextWrapping.Wrap;
                 text.Opacity = 0;
             }
             SetLeft(textBox, point.X - 1);
@@ -408,7 +411,8 @@ namespace DrawToolsLib
             editedText = null;
             Children.Remove(box);
             bool isEmpty = string.IsNullOrWhiteSpace(box.Text);
-            if (text == null)
+            bool isNew = text == null;
+            if (isNew)
             {
                 if (isEmpty)
                 {
@@ -440,7 +444,14 @@ namespace DrawToolsLib
             text.FontSize = box.FontSize * 72 / 96;
             text.ObjectFillColor = fill != null ? fill.Color : Colors.Transparent;
             text.TextColor = foreground != null ? foreground.Color : objectTextColor;
-            text.FitToText();
+            if (isNew)
+            {
+                text.FitToText();
+            }
+            else
+            {
+                text.Normalize();
+            }
             if (new SerializationHelper(text).ToXml() != before)
             {
                 Commit(textBefore);

@@ -114,10 +114,14 @@ namespace DrawToolsLib
             }
         }
 
+        /// <summary>
+        /// The zoom the canvas is shown at. Code sets it with SetCurrentValue, so that an editor's
+        /// binding to its zoom slider stays when a print sets the scale and puts it back.
+        /// </summary>
         public double ActualScale
         {
             get { return (double)GetValue(ActualScaleProperty); }
-            set { SetValue(ActualScaleProperty, value); }
+            set { SetCurrentValue(ActualScaleProperty, value); }
         }
 
         private static void OnActualScaleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -715,10 +719,14 @@ namespace DrawToolsLib
                 }
                 baseImage.Width = bitmap.Width;
                 baseImage.Height = bitmap.Height;
+                baseImage.Source = bitmap;
+                baseImage.Measure(new Size(bitmap.Width, bitmap.Height));
+                baseImage.Arrange(new Rect(0, 0, bitmap.Width, bitmap.Height));
             }
-            baseImage.Source = bitmap;
-            baseImage.Measure(new Size(baseImage.Width, baseImage.Height));
-            baseImage.Arrange(new Rect(0, 0, baseImage.Width, baseImage.Height));
+            else
+            {
+                baseImage.Source = null;
+            }
             RefreshEffects();
         }
 
@@ -927,7 +935,7 @@ namespace DrawToolsLib
                 }
                 GraphicsBase g = properties.CreateGraphics();
                 g.Id = newId != 0 ? newId : NewId();
-                if (scale > 0 && properties.ActualScale > 0 && scale != properties.ActualScale)
+                if (scale > 0 && !double.IsInfinity(scale) && properties.ActualScale > 0 && scale != properties.ActualScale)
                 {
                     g.Zoom(properties.ActualScale / scale);
                 }

@@ -26,7 +26,7 @@ namespace SimpleShareWPF.WPFForm
 
         /// <summary>
         /// Fills in the message, the title, the buttons named by pstrButtonCaption ("OK", "YesNo",
-        /// "ProceedCancel", "SaveDontCancel") and the icon named by pstrImagePath ("Error", "Question",
+        /// "DeleteCancel", "ProceedCancel", "SaveDontCancel") and the icon named by pstrImagePath ("Error", "Question",
         /// "Exclamation"; anything else shows the information icon). The caller then shows the window.
         /// </summary>
         public void Show(string pstrMessage, string pstrWindowTitle, string pstrButtonCaption, string pstrImagePath)
@@ -40,6 +40,10 @@ namespace SimpleShareWPF.WPFForm
                 case "YesNo":
                     SetButton(button1, "Yes", "Yes");
                     SetButton(button2, "No", "No");
+                    break;
+                case "DeleteCancel":
+                    SetButton(button1, "Delete", "Yes");
+                    SetButton(button2, "Cancel", "No");
                     break;
                 case "ProceedCancel":
                     SetButton(button1, "Proceed", "Yes");

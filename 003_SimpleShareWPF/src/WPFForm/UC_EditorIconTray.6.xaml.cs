@@ -186,8 +186,9 @@ namespace SimpleShareWPF.WPFForm
         /// <summary>
         /// Builds the whole toolbar in code. Each element is created and wired before it is placed,
         /// and the order of the PlaceInColumns arguments is the left-to-right order on screen.
-        /// icon_Tray and Crop_Tray both sit in the root grid's single cell, so they overlap. The
-        /// popups are also root children, which keeps them in the logical tree.
+        /// icon_Tray and Crop_Tray both sit in the root grid's single cell; Crop_Tray starts
+        /// collapsed and shows only while cropping, as do the GIF editor's parts until it shows
+        /// them. The popups are also root children, which keeps them in the logical tree.
         /// </summary>
         private void InitializeComponent()
         {
@@ -336,7 +337,7 @@ namespace SimpleShareWPF.WPFForm
 
             Border_CanvasProperties = new Border { Name = "Border_CanvasProperties" };
 
-            gridCanvasProperties = PlaceInColumns(new Grid { Name = "gridCanvasProperties" }, bgColorHost, sizeChooserHost, gridMaintainAspectRatio, Border_CanvasProperties);
+            gridCanvasProperties = PlaceInColumns(new Grid { Name = "gridCanvasProperties", Visibility = Visibility.Collapsed }, bgColorHost, sizeChooserHost, gridMaintainAspectRatio, Border_CanvasProperties);
 
             // Share - preview
             imgPreview = new Image { Name = "imgPreview" };
@@ -352,19 +353,19 @@ namespace SimpleShareWPF.WPFForm
             mnuPreviewAsMenu.Items.Add(mnuPreviewAsGIF);
             previewAsMenu = new Menu { Name = "previewAsMenu" };
             previewAsMenu.Items.Add(mnuPreviewAsMenu);
-            stckPreview = new StackPanel { Name = "stckPreview" };
+            stckPreview = new StackPanel { Name = "stckPreview", Visibility = Visibility.Collapsed };
             stckPreview.Children.Add(imgPreview);
             stckPreview.Children.Add(stkPreview);
             stckPreview.Children.Add(previewAsMenu);
             stckPreview.MouseEnter += stckPreview_MouseEnter;
             stckPreview.MouseLeave += stckPreview_MouseLeave;
             stckPreview.MouseLeftButtonUp += stckPreview_MouseLeftButtonDown;
-            previewRect = new Rectangle { Name = "previewRect" };
+            previewRect = new Rectangle { Name = "previewRect", Visibility = Visibility.Collapsed };
 
             // Share - single click save
             imgSaveShareSingleClick = new Image { Name = "imgSaveShareSingleClick" };
             txtSingleClick = new TextBlock { Name = "txtSingleClick" };
-            imgSaveShareSingleArrowClick = new Image { Name = "imgSaveShareSingleArrowClick" };
+            imgSaveShareSingleArrowClick = new Image { Name = "imgSaveShareSingleArrowClick", Visibility = Visibility.Collapsed };
             stkSingleClickText = new StackPanel { Name = "stkSingleClickText", Orientation = Orientation.Horizontal };
             stkSingleClickText.Children.Add(imgSaveShareSingleClick);
             stkSingleClickText.Children.Add(txtSingleClick);
@@ -416,7 +417,7 @@ namespace SimpleShareWPF.WPFForm
             // Share - more
             mnuCopyToClip = new MenuItem { Name = "mnuCopyToClip" };
             mnuCopyToClip.Click += Menu_CopyToClipboard_Click;
-            mnuUploadYoutube = new MenuItem { Name = "mnuUploadYoutube" };
+            mnuUploadYoutube = new MenuItem { Name = "mnuUploadYoutube", Visibility = Visibility.Collapsed };
             mnuUploadYoutube.Click += Menu_UploadYoutube_Click;
             _menuEmailAsAttachment = new MenuItem { Name = "_menuEmailAsAttachment" };
             _menuEmailAsAttachment.Click += menuEmailAsAttachment_Click;
@@ -477,7 +478,6 @@ namespace SimpleShareWPF.WPFForm
             gridEraserMinus = new Grid { Name = "gridEraserMinus" };
             gridEraserMinus.Children.Add(imgEraserMinus);
             var eraserSizeSlider = new Slider { Minimum = 2, Maximum = 10 };
-            eraserSizeSlider.SetBinding(RangeBase.ValueProperty, new Binding("EraserSize") { Source = this });
             eraserSizeSlider.PreviewMouseUp += EraserSizeSlider_OnPreviewMouseUp;
             imgEraserPlus = new Image { Name = "imgEraserPlus" };
             imgEraserPlus.MouseLeftButtonUp += ImgEraserPlus_OnMouseLeftButtonUp;
@@ -494,7 +494,13 @@ namespace SimpleShareWPF.WPFForm
             gridMagnifyMinus = new Grid { Name = "gridMagnifyMinus" };
             gridMagnifyMinus.Children.Add(imgMagnifyMinus);
             magnifyScaleSlider = new Slider { Name = "magnifyScaleSlider", Minimum = 100, Maximum = 500 };
-            magnifyScaleSlider.SetBinding(RangeBase.ValueProperty, new Binding("MagnifyingScale") { Source = this });
+            // Bound once the host has given the tray its canvas: the first read of EraserSize and
+            // MagnifyingScale takes the stored sizes and hands them to that canvas.
+            Loaded += (sender, e) =>
+            {
+                eraserSizeSlider.SetBinding(RangeBase.ValueProperty, new Binding("EraserSize") { Source = this });
+                magnifyScaleSlider.SetBinding(RangeBase.ValueProperty, new Binding("MagnifyingScale") { Source = this });
+            };
             magnifyScaleSlider.PreviewMouseUp += MagnifyScaleSlider_OnPreviewMouseUp;
             imgMagnifyPlus = new Image { Name = "imgMagnifyPlus" };
             imgMagnifyPlus.MouseLeftButtonUp += ImgMagnifyPlus_OnMouseLeftButtonUp;

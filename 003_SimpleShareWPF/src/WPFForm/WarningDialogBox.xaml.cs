@@ -57,7 +57,7 @@ namespace SimpleShareWPF.WPFForm
             }
             catch (Exception ex)
             {
-                Utilityhelper.WriteToLogFile("Warning Message grid_header_MouseLeftButtonDown ex:" + ex.Message, isWriteApplicationError: true, isWriteExceptionLog: true, LogType: Utilityhelper.LogType.Error);
+                Utilityhelper.WriteToLogFile("Warning Message grid_header_MouseLeftButtonDown ex:" + ex.Message, log: true, emailTransfer: true, logType: Utilityhelper.LogType.Error);
             }
         }
         public void ShowSuccessMessageBox(string message)
