@@ -57,7 +57,10 @@ namespace THelpersLib
                 p.WaitForExit();
                 lock (processLock)
                 {
-                    process = null;
+                    if (process == p)
+                    {
+                        process = null;
+                    }
                 }
                 return p.ExitCode;
             }

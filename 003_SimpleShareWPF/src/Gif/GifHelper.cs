@@ -61,6 +61,26 @@ namespace SimpleShareWPF.Gif
             }
         }
 
+        /// <summary>
+        /// Writes the project file again in the numbered project folder that already holds it.
+        /// </summary>
+        static void UpdateExistingProject(string fileName)
+        {
+            try
+            {
+                AppConfig appConfig = AppConfig.GetInstance();
+                string appDataLocation = appConfig.DownloadLocation + "\\Gif\\";
+                foreach (string projectFile in Directory.GetFiles(appDataLocation, fileName, SearchOption.AllDirectories).Take(1))
+                {
+                    File.Create(projectFile).Close();
+                }
+            }
+            catch (Exception e)
+            {
+                Utilityhelper.WriteToLogFile("UpdateExistingProject Gif editor" + e.Message, true, true, Utilityhelper.LogType.Error);
+            }
+        }
+
         private static bool AlreadySavedProject(string fileName)
         {
             return false;

@@ -20,9 +20,16 @@ namespace SimpleShareWPF.Helper
         public PreviewVideo(VideoPlayerCanvasHelper videoPlayerCanvasHelper)
         {
             this.videoPlayerCanvasHelper = videoPlayerCanvasHelper;
+            timer = new DispatcherTimer();
+            timer.Interval = TimeSpan.FromMilliseconds(100);
+            timer.Tick += timer_Tick;
         }
+        /// <summary>
+        /// While the video plays, the annotations follow its time.
+        /// </summary>
         void timer_Tick(object sender, EventArgs e)
         {
+            Update(videoPlayerCanvasHelper.videoPlayerCanvas.VideoPlayer.Position.TotalSeconds);
         }
         void CheckTools(double totalSecond)
         {
@@ -45,9 +52,15 @@ namespace SimpleShareWPF.Helper
         }
         public void Start()
         {
+            timer.Start();
         }
+        /// <summary>
+        /// Stops following the video; a preview gives the drawing back as it was before it.
+        /// </summary>
         public void Stop()
         {
+            timer.Stop();
+            StopPreview();
         }
         /// <summary>
         /// Restores the drawing saved in PREVIEW.xml, then deletes the file so it is restored only

@@ -563,20 +563,19 @@ namespace SimpleShareWPF.Helpers
         }
 
         /// <summary>
-        /// Crops the image at source to the rectangle (device pixels of the canvas at its zoom) and
-        /// saves it at destination. offsetX/offsetY give the crop origin in canvas units.
+        /// Crops the image at source to the rectangle (in the image's pixels) and saves it at
+        /// destination. offsetX/offsetY give the crop origin in canvas units.
         /// </summary>
         public static bool SaveCroppedImage(double x, double y, double width, double height, string source, string destination,
             DrawingCanvas canvas, Window owner, out double offsetX, out double offsetY)
         {
-            offsetX = GetDIPDependent(x, 96);
+            offsetX = x * 96 / graphics.DpiX;
             offsetY = GetDIPDependentVertical(y);
             try
             {
-                double scale = canvas.ActualScale > 0 ? canvas.ActualScale : 1;
                 using (Bitmap image = new Bitmap(source))
                 {
-                    Rectangle crop = Rectangle.Intersect(new Rectangle((int)(x / scale), (int)(y / scale), (int)(width / scale), (int)(height / scale)),
+                    Rectangle crop = Rectangle.Intersect(new Rectangle((int)x, (int)y, (int)width, (int)height),
                         new Rectangle(0, 0, image.Width, image.Height));
                     if (crop.Width <= 0 || crop.Height <= 0)
                     {

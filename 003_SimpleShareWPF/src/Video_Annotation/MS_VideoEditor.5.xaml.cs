@@ -12,6 +12,7 @@ using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows.Interop;
 using SimpleShareWPF.Configuration;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Parsing;
@@ -420,7 +421,16 @@ namespace SimpleShareWPF.Video_Annotation
                 {
                     SetCurrentFile(videoPlayerCanvas.VideoFile);
                 }
-                StartUploading();
+                // A recording is compressed first when the settings ask for it; the recording
+                // controller then starts the upload.
+                if (Constant.Constant.CompressVideo_EveryTime && recordingControll != null)
+                {
+                    StartCompress();
+                }
+                else
+                {
+                    StartUploading();
+                }
             }
             catch (Exception ex)
             {

@@ -127,6 +127,7 @@ namespace SimpleShareWPF.Video_Annotation
                 this.CleanCurrentList();
                 videoPlayerCanvas.MainFrameControl = this;
                 listViewItemCollection = new ObservableCollection<UC_ListItem>();
+                listview.ItemsSource = listViewItemCollection;
                 this.CheckPlanEndDate();
                 // Unsubscribing before subscribing keeps a repeated construction from adding a
                 // second handler to this static event.

@@ -116,7 +116,7 @@ namespace SimpleShareWPF.VideoRecording.Helper
                     // name.
                     if (audioDeviceSelected.ToUpper().Equals("none".ToUpper()))
                     {
-
+                        sb.Append(" ");
                     }
                     else if (audioDeviceSelected.ToUpper().Equals("loopback".ToUpper()))
                     {
