@@ -90,16 +90,15 @@ namespace SimpleShare.Tests
             Assert.False(read.VideoAnnotation);
         }
 
-        [Theory]
-        [InlineData(1, TransactionType.ETransForgotPassword)]
-        [InlineData(2, TransactionType.ETransForgotPassword_Part2)]
-        [InlineData(3, TransactionType.ETransForgotPassword_Part3)]
-        public void EachForgotPasswordPartIsItsOwnRequest(int part, TransactionType expected)
+        [Fact]
+        public void EachForgotPasswordPartIsItsOwnRequest()
         {
-            ForgotPassword data = new ForgotPassword(part);
-
-            Assert.Equal(expected, data.transactionType);
-            Assert.Equal(string.Empty, data.email);
+            // Mono can't read an enum of an assembly named "SimpleShare(WPF)" from attribute data,
+            // so the parts are listed here rather than as InlineData.
+            Assert.Equal(TransactionType.ETransForgotPassword, new ForgotPassword(1).transactionType);
+            Assert.Equal(TransactionType.ETransForgotPassword_Part2, new ForgotPassword(2).transactionType);
+            Assert.Equal(TransactionType.ETransForgotPassword_Part3, new ForgotPassword(3).transactionType);
+            Assert.Equal(string.Empty, new ForgotPassword(1).email);
         }
 
         [Fact]

@@ -126,6 +126,10 @@ namespace SimpleShareWPF
         private void Play()
         {
             drawingCanvas.HideEditText();
+            if (VideoPlayer.NaturalDuration.HasTimeSpan && VideoPlayer.Position >= VideoPlayer.NaturalDuration.TimeSpan)
+            {
+                VideoPlayer.Position = TimeSpan.Zero;
+            }
             VideoPlayer.Play();
             isPlaying = true;
             btnPlay.Content = "Pause";

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using SimpleShareWPF.Helpers;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.WPFForm;
 using System.Xml.Serialization;
 using System.Windows.Media;

@@ -2,6 +2,7 @@ using DrawToolsLib;
 using Google.Apis.Util;
 using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Gif.ViewModel;
 using SimpleShareWPF.Helpers;
@@ -364,7 +365,7 @@ namespace SimpleShareWPF.Gif.View
         {
             try
             {
-                GifImageComponent imageGIfCompnent = new GifImageComponent(imagePath, TempGifProject, (int)GifImageComponent.ResizeType.Auto);
+                GifImageComponent imageGIfCompnent = new GifImageComponent(imagePath, TempGifProject);
                 ObservableCollection<GifImageComponent> components = ((GifViewModel)this.DataContext).GifComponents;
                 if (components == null)
                     components = new ObservableCollection<GifImageComponent>() { imageGIfCompnent };

@@ -1,4 +1,5 @@
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.engine;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Gif.ViewModel;

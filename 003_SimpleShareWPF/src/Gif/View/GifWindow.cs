@@ -1,5 +1,6 @@
 using AForge.Video.FFMPEG;
 using SimpleShareWPF.Constant;
+using SimpleShareWPF.Dialog;
 using SimpleShareWPF.Gif.Model;
 using SimpleShareWPF.Gif.ViewModel;
 using SimpleShareWPF.Helpers;

@@ -438,6 +438,11 @@ namespace SimpleShareWPF.Gif.View
         {
             try
             {
+                this.Dispatcher.Invoke(() =>
+                {
+                    this.GifMediaElement.Source = new Uri(path);
+                    this.GifMediaElement.Play();
+                });
             }
             catch (Exception ex)
             {
