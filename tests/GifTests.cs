@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Text;
 using SimpleShareWPF.Gif;
 using Xunit;
