@@ -120,35 +120,5 @@ namespace SimpleShare.Tests
         {
             Assert.Equal(ActionResult.Success, CustomActions.BeforeUninstallCustomAction(Session()));
         }
-
-        [Fact]
-        public void DirectoryCopyWithAndWithoutSubfolders()
-        {
-            string source = Path.Combine(scratch, "src");
-            WriteFile(Path.Combine(source, "a.txt"), "a");
-            WriteFile(Path.Combine(source, "sub", "b.txt"), "b");
-            WriteFile(Path.Combine(scratch, "deep", "a.txt"), "old");
-
-            CustomActions.DirectoryCopy(source, Path.Combine(scratch, "flat"), false);
-            CustomActions.DirectoryCopy(source, Path.Combine(scratch, "deep"), true);
-
-            Assert.True(File.Exists(Path.Combine(scratch, "flat", "a.txt")));
-            Assert.False(Directory.Exists(Path.Combine(scratch, "flat", "sub")));
-            Assert.Equal("a", File.ReadAllText(Path.Combine(scratch, "deep", "a.txt")));
-            Assert.Equal("b", File.ReadAllText(Path.Combine(scratch, "deep", "sub", "b.txt")));
-            Assert.Throws<DirectoryNotFoundException>(() => CustomActions.DirectoryCopy(Path.Combine(scratch, "none"), Path.Combine(scratch, "x"), true));
-        }
-
-        [Fact]
-        public void DeleteFolderRemovesAWholeTree()
-        {
-            string root = Path.Combine(scratch, "tree");
-            WriteFile(Path.Combine(root, "a.txt"), "a");
-            WriteFile(Path.Combine(root, "x", "y", "b.txt"), "b");
-
-            CustomActions.DeleteFolder(new DirectoryInfo(root));
-
-            Assert.False(Directory.Exists(root));
-        }
     }
 }

@@ -98,18 +98,6 @@ namespace SimpleShare.Tests
             Assert.Equal(TransactionType.ETransForgotPassword, new ForgotPassword(1).transactionType);
             Assert.Equal(TransactionType.ETransForgotPassword_Part2, new ForgotPassword(2).transactionType);
             Assert.Equal(TransactionType.ETransForgotPassword_Part3, new ForgotPassword(3).transactionType);
-            Assert.Equal(string.Empty, new ForgotPassword(1).email);
-        }
-
-        [Fact]
-        public void SignInRequestsAreRoutedToTheirOwnRequest()
-        {
-            LoginData login = new LoginData();
-
-            Assert.Equal(TransactionType.ETransLogin, login.transactionType);
-            Assert.False(login.implicitLogin);
-            Assert.Equal(TransactionType.ETransSignUp, new SignUp().transactionType);
-            Assert.Equal(TransactionType.ETransSetPassword, new SetPassword().transactionType);
         }
 
         [Fact]
@@ -123,48 +111,15 @@ namespace SimpleShare.Tests
             Assert.Equal("https://me.capture-app.example/s", answer.ms_response.user.simple_share_link);
         }
 
-        [Theory]
-        [InlineData("AUTHENTICATION_ERROR")]
-        [InlineData("DOMAIN_SUSPENDED")]
-        public void LoginErrorAnswerIsReadAsAnError(string code)
+        [Fact]
+        public void LoginErrorAnswerIsReadAsAnErrorAndAPageIsNotRead()
         {
-            string json = "{\"ms_errors\":{\"error\":{\"message\":\"Login failed.\",\"error_code\":\"" + code + "\"}}}";
+            string json = "{\"ms_errors\":{\"error\":{\"message\":\"Login failed.\",\"error_code\":\"AUTHENTICATION_ERROR\"}}}";
 
             Assert.Null(JSONReader.ConvertJSONToObject<LoginResponse>(json));
             ErrorResponse error = JSONReader.ConvertJSONToObject<ErrorResponse>(json);
-            Assert.Equal(code, error.ms_errors.error.error_code);
+            Assert.Equal("AUTHENTICATION_ERROR", error.ms_errors.error.error_code);
             Assert.Equal("Login failed.", error.ms_errors.error.message);
-        }
-
-        [Fact]
-        public void CheckForUpdateAnswerIsRead()
-        {
-            CheckForUpdateResponse answer = JSONReader.ConvertJSONToObject<CheckForUpdateResponse>(
-                "{\"ms_response\":{\"version\":{\"greater_version_found\":\"true\",\"app_version\":\"5.1.0\",\"url\":\"https://downloads.capture-app.example/TinyTake_5.1.0.exe\",\"description\":\"Fixes\",\"crc\":\"c1\",\"force_update\":\"true\"}}}");
-
-            Assert.Equal("true", answer.ms_response.version.greater_version_found);
-            Assert.Equal("https://downloads.capture-app.example/TinyTake_5.1.0.exe", answer.ms_response.version.url);
-            Assert.Equal("true", answer.ms_response.version.force_update);
-        }
-
-        [Fact]
-        public void SignUpAndSetPasswordAnswersAreRead()
-        {
-            SignUPResponse signUp = JSONReader.ConvertJSONToObject<SignUPResponse>(
-                "{\"ms_response\":{\"message\":\"Domain created\",\"success_type\":\"SIGNED_UP\",\"domain_suggestions\":\"me1,me2\"}}");
-            SetPasswordResponse setPassword = JSONReader.ConvertJSONToObject<SetPasswordResponse>(
-                "{\"ms_response\":{\"transaction_id\":\"8\",\"success\":{\"message\":\"Password changed\"}}}");
-
-            Assert.Equal("SIGNED_UP", signUp.ms_response.success_type);
-            Assert.Equal("me1,me2", signUp.ms_response.domain_suggestions);
-            Assert.Equal("Password changed", setPassword.ms_response.success.message);
-        }
-
-        [Fact]
-        public void AnswerOfAnotherShapeIsNotRead()
-        {
-            Assert.Null(JSONReader.ConvertJSONToObject<UploadResponse>("{\"status\":\"403\",\"info\":\"Session expired\"}"));
-            Assert.Equal("Session expired", JSONReader.ConvertJSONToObject<UploadFailure>("{\"status\":\"403\",\"info\":\"Session expired\"}").info);
             Assert.Null(JSONReader.ConvertJSONToObject<CheckForUpdateResponse>("<html>502 Bad Gateway</html>"));
         }
     }

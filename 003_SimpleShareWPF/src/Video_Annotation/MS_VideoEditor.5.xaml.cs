@@ -422,9 +422,11 @@ namespace SimpleShareWPF.Video_Annotation
                     SetCurrentFile(videoPlayerCanvas.VideoFile);
                 }
                 // A recording is compressed first when the settings ask for it; the recording
-                // controller then starts the upload.
+                // controller then starts the upload. The player lets go of the file, which the
+                // compression moves away and back (RestoreProject opens it again).
                 if (Constant.Constant.CompressVideo_EveryTime && recordingControll != null)
                 {
+                    videoPlayerCanvas.CloseVideo();
                     StartCompress();
                 }
                 else

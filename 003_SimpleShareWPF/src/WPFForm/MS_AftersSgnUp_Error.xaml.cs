@@ -129,6 +129,7 @@ namespace SimpleShareWPF.WPFForm
             // Each click opens a new window with the stored address, and Topmost keeps it above
             // this one.
             MS_ForgotPassword ms_forgot = new MS_ForgotPassword(email);
+            System.Windows.Forms.Integration.ElementHost.EnableModelessKeyboardInterop(ms_forgot);
 
             ms_forgot.Topmost = true ;
             ms_forgot.Show();

@@ -31,7 +31,7 @@ namespace SimpleShareWPF.WPFForm
 
         private bool isWaitingTagsAPIResponse = false;
         public string fileID;
-        public List<string> Tags = new List<string>();
+        public List<string> Tags;
 
         private bool isTaggingSuccessful = default;
         private string taggingResponseErrorMessage = string.Empty;

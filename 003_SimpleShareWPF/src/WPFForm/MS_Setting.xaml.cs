@@ -867,6 +867,7 @@ namespace SimpleShareWPF.WPFForm
         private void button2_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             MS_SignUp signUp = new MS_SignUp();
+            System.Windows.Forms.Integration.ElementHost.EnableModelessKeyboardInterop(signUp);
             signUp.Show();
             Constant.setting = null;
             this.Close();

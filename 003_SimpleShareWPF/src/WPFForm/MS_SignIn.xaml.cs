@@ -576,7 +576,7 @@ namespace SimpleShareWPF.WPFForm
                         }
                         if (this.mS_Editor != null)
                         {
-                            this.mS_Editor.UploadImageToServer(true, null);
+                            this.mS_Editor.btn_Upload_MouseLeftButtonDown(null, null);
                         }
                         if (this.controlStrip != null)
                         {

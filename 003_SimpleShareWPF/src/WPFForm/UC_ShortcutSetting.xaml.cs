@@ -148,8 +148,6 @@ namespace SimpleShareWPF.WPFForm
             {
                 ShortcutGrid.ForceCursor = false;
                 SetBorderThickness(ShortcutBorder, false);
-                if (ShortcutSet != null)
-                    ShortcutSet(ShortcutName, Shortcut);
             }
 
 

@@ -119,13 +119,13 @@ namespace SimpleShareWPF.WPFForm.History
                 {
                     Constant.notifyIcon.ShowBalloonTip(5000, Constant.AppName_ShortForm, Constant.HelpTextMessage, System.Windows.Forms.ToolTipIcon.Info);
                 }
-                // Signs in from the saved settings: the saved session for SSO, else the saved
-                // email and password.
+                // Signs in from the saved settings when the last run ended signed in (signing out
+                // drops the session): the saved session for SSO, else the saved email and password.
                 if (conf.SSOLogin && !string.IsNullOrEmpty(conf.SessionCookie))
                 {
                     uC_Login.Login_Auto_With_Session(conf.SessionCookie, conf.SessionCookie.Substring(conf.SessionCookie.LastIndexOf("=") + 1), conf.ServerURL);
                 }
-                else if (!string.IsNullOrEmpty(conf.UserId) && !string.IsNullOrEmpty(conf.Password))
+                else if (!string.IsNullOrEmpty(conf.SessionCookie) && !string.IsNullOrEmpty(conf.UserId) && !string.IsNullOrEmpty(conf.Password))
                 {
                     uC_Login.Login_Auto(conf.UserId, conf.Password, conf.ServerURL);
                 }
