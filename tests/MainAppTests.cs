@@ -48,6 +48,19 @@ namespace SimpleShare.Tests
         }
 
         [Fact]
+        public void AboutAndTourOpen()
+        {
+            // Job 15: both WinForms forms read their images from the resources named after them.
+            using (var about = new SimpleShareWPF.AboutForm())
+            using (var tour = new SimpleShareWPF.WPFForms.Tour())
+            {
+                about.Show();
+                tour.Show();
+                Assert.True(about.Visible && tour.Visible);
+            }
+        }
+
+        [Fact]
         public void NoArgumentsConnectNowhere()
         {
             Assert.Null(SendToProxy(new List<string>()));

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Threading;
+using System.Web;
 using System.Windows.Threading;
 using SimpleShare.Forms;
 using Xunit;
@@ -13,6 +15,24 @@ namespace SimpleShare.Tests
     public class ProxyRelayTests
     {
         private static string RelayThroughProxy(params string[] requests)
+        {
+            return Relay(() =>
+            {
+                Invoker.Runtime_ArgumentList = new List<string>();
+                Invoker invoker = new Invoker(new MainForm());
+                foreach (string request in requests)
+                {
+                    invoker.Invoke(request);
+                }
+                DispatcherFrame frame = new DispatcherFrame();
+                DispatcherTimer stop = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
+                stop.Tick += (s, e) => { stop.Stop(); frame.Continue = false; };
+                stop.Start();
+                Dispatcher.PushFrame(frame);
+            });
+        }
+
+        private static string Relay(Action send)
         {
             string received = null;
             Thread listener = new Thread(() =>
@@ -30,17 +50,7 @@ namespace SimpleShare.Tests
             listener.Start();
             Thread.Sleep(200);
 
-            Invoker.Runtime_ArgumentList = new List<string>();
-            Invoker invoker = new Invoker(new MainForm());
-            foreach (string request in requests)
-            {
-                invoker.Invoke(request);
-            }
-            DispatcherFrame frame = new DispatcherFrame();
-            DispatcherTimer stop = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
-            stop.Tick += (s, e) => { stop.Stop(); frame.Continue = false; };
-            stop.Start();
-            Dispatcher.PushFrame(frame);
+            send();
             listener.Join();
             return received;
         }
@@ -50,6 +60,16 @@ namespace SimpleShare.Tests
         {
             Assert.Equal("a/b/", RelayThroughProxy("a", "b").TrimEnd());
             Assert.Empty(Invoker.Runtime_ArgumentList);
+        }
+
+        [Fact]
+        public void ProxyStartedWithPathsRelaysThemEncodedInOneBatch()
+        {
+            string first = Path.Combine(Path.GetTempPath(), "My Shots", "a+b.png");
+            Process proxy = null;
+            string received = Relay(() => proxy = Process.Start("mono", "\"" + typeof(MainForm).Assembly.Location + "\" \"" + first + "\" c.png"));
+            proxy.Kill();
+            Assert.Equal(HttpUtility.UrlEncode(first) + "/c.png/", received.TrimEnd());
         }
 
         [Fact]

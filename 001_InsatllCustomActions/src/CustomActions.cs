@@ -400,10 +400,10 @@ namespace InsatllCustomActions
                         td.Triggers.Add(trigger);
                         var handlerKey2 = Registry.ClassesRoot.OpenSubKey(@"*\shell\Open to TinyTake by FenroDor");
                         string path = handlerKey2.GetValue("Icon").ToString();
-                        // The task uses TinyTake.exe, not the "TinyTake by FenroDor.exe" name that
-                        // the version check uses. It runs it with the argument UPGRADE.
-                        path = path.Replace("ProductIcon.ico", "TinyTake.exe");
-                        path = path.Replace("48.ico", "TinyTake.exe");
+                        // The task runs "TinyTake by FenroDor.exe", the name that the version check
+                        // uses, with the argument UPGRADE.
+                        path = path.Replace("ProductIcon.ico", "TinyTake by FenroDor.exe");
+                        path = path.Replace("48.ico", "TinyTake by FenroDor.exe");
                         // Set Task Action
                         td.Actions.Add(new ExecAction(path, "UPGRADE", null));
                         // Register the task in the root folder

@@ -72,10 +72,10 @@ namespace SimpleShare
                 Directory.SetCurrentDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
                 string PathValue = SimpleShareWPF.Constant.Constant.DesktopShortcut_ExecutablePAth;
                 PathValue = SimpleShareWPF.Helpers.Utilityhelper.Create_Path(PathValue);
-                // "*" adds the entry for every file type and "Folder" for directories; %1 passes
-                // the selected path to the executable.
-                SimpleShareWPF.Helpers.Utilityhelper.AddContextMenuItem(@"*", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} %1");
-                SimpleShareWPF.Helpers.Utilityhelper.AddContextMenuItem(@"Folder", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} %1");
+                // "*" adds the entry for every file type and "Folder" for directories; "%1" passes
+                // the selected path, spaces included, to the executable.
+                SimpleShareWPF.Helpers.Utilityhelper.AddContextMenuItem(@"*", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} \"%1\"");
+                SimpleShareWPF.Helpers.Utilityhelper.AddContextMenuItem(@"Folder", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} \"%1\"");
             }
             catch (Exception ee)
             {
@@ -96,8 +96,8 @@ namespace SimpleShare
             SimpleShareWPF.Helpers.Utilityhelper.ExitApplication();
             // Arguments must match those used with AddContextMenuItem at install for the same
             // entries to be found.
-            SimpleShareWPF.Helpers.Utilityhelper.DeleteContextMenuItem(@"*", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} %1");
-            SimpleShareWPF.Helpers.Utilityhelper.DeleteContextMenuItem(@"Folder", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} %1");
+            SimpleShareWPF.Helpers.Utilityhelper.DeleteContextMenuItem(@"*", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} \"%1\"");
+            SimpleShareWPF.Helpers.Utilityhelper.DeleteContextMenuItem(@"Folder", "Open to SimpleShare", "Open with SimpleShare", $"{PathValue} \"%1\"");
         }
 
         protected override void OnBeforeUninstall(IDictionary savedState)

@@ -86,7 +86,8 @@ namespace SimpleShareWPF
         }
 
         /// <summary>
-        /// A recording limit of 120 minutes means a paid user, anything else a free one.
+        /// A recording limit of 120 minutes means a paid user, with video annotation and the
+        /// YouTube upload; anything else a free one.
         /// </summary>
         private void CurrentStatus(bool error, string str)
         {
@@ -102,6 +103,9 @@ namespace SimpleShareWPF
                         conf.General_Video_Recording_Limit = Convert.ToInt32(table.Rows[0]["allowed_video_capture"]);
                         conf.SpaceAvailable = table.Rows[0]["total_consumed_unit"] + "/" + table.Rows[0]["allowed_storage"];
                         bool paid = conf.General_Video_Recording_Limit == 120;
+                        // The plan features follow the server's answer alone; they are not stored.
+                        conf.VideoAnnotation = paid;
+                        conf.YoutubeIntegration = paid;
                         Constant.Constant.PAIDUSER = paid;
                         conf.Application_PaisUser = paid;
                         conf.Store();

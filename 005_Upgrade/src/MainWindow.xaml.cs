@@ -423,7 +423,7 @@ namespace Upgrade
                         error = true;
                     }
                 }
-                string dirPath = Path.Combine(tempPath, "tempFile.exe");
+                string dirPath = Path.Combine(tempPath, "tempFile" + Path.GetExtension(file));
                 if (exeBuild)
                 {
                     Directory.CreateDirectory(tempPath);

@@ -210,7 +210,7 @@ namespace SimpleShareWPF.Constant
 
         public static string Path_ProfilePic = string.Empty;
         public static string ExecutablePAth = Path.Combine(System.Reflection.Assembly.GetExecutingAssembly().Location, "TinyTake by FenroDor.exe");
-        public static string DesktopShortcut_ExecutablePAth = Path.Combine(System.Reflection.Assembly.GetExecutingAssembly().Location, "TinyTake.exe");
+        public static string DesktopShortcut_ExecutablePAth = Path.Combine(System.Reflection.Assembly.GetExecutingAssembly().Location, "TinyTake by FenroDor.exe");
         /// <summary>
         /// This is unset (null) until assigned at runtime.
         /// </summary>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
+using SimpleShareWPF.Configuration;
 using SimpleShareWPF.Helpers;
 using SimpleShareWPF.Notification;
 
@@ -48,6 +49,13 @@ namespace SimpleShareWPF.HTTP
                             request.ContentType = header.Value;
                         else if (header.Key == "Accept")
                             request.Accept = header.Value;
+                        else if (header.Key == "Cookie")
+                        {
+                            // Callers pass the session cookie's value; it goes out under the name
+                            // that the saved cookie (name=value) carries.
+                            string saved = AppConfig.GetInstance().SessionCookie;
+                            request.Headers[header.Key] = saved.Substring(0, saved.IndexOf('=') + 1) + header.Value;
+                        }
                         else
                             request.Headers[header.Key] = header.Value;
                     }

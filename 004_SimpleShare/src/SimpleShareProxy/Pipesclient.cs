@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
+using System.Text;
 using System.Windows.Forms;
 
 namespace SimpleShareProxy
@@ -35,12 +36,10 @@ namespace SimpleShareProxy
                             return;
                         }
 
-                        // Disposing the writer flushes the line and closes the pipe, which ends
-                        // the message for the reader.
-                        using (var sw = new StreamWriter(pipe))
-                        {
-                            sw.WriteLine(Message);
-                        }
+                        // The line goes in one write, so it is one message for the reader, whatever
+                        // its length.
+                        byte[] line = new UTF8Encoding(false).GetBytes(Message + Environment.NewLine);
+                        pipe.Write(line, 0, line.Length);
                     }
                 }
             }

@@ -25,7 +25,8 @@ namespace SimpleShare.Forms
             }
             MainForm form = new MainForm();
             form.StartPipeServer(args);
-            Application.Run();
+            // The Invoker's DispatcherTimer needs a Dispatcher loop; it pumps the form's messages too.
+            System.Windows.Threading.Dispatcher.Run();
         }
 
         public MainForm()
@@ -42,7 +43,9 @@ namespace SimpleShare.Forms
             Pipeserver.ownerInvoker = new Invoker(this);
             foreach (string arg in args)
             {
-                Pipeserver.ownerInvoker.Invoke(arg);
+                // Encoded as the main app's Pipesclient encodes what reaches the pipe: the main app
+                // URL-decodes every batch.
+                Pipeserver.ownerInvoker.Invoke(System.Web.HttpUtility.UrlEncode(arg));
             }
             Thread thread = new Thread(Pipeserver.createPipeServer);
             thread.IsBackground = true;
