@@ -75,6 +75,7 @@ namespace SimpleShareWPF.WPFForm.History
         private bool domainMessageOpen = false;
         private Point dragStart;
         private DataTable dragMasterList;
+        private bool dragFromItem;
 
         /// <summary>
         /// The one hub; the start creates it on the UI thread.
@@ -955,12 +956,14 @@ namespace SimpleShareWPF.WPFForm.History
 
         /// <summary>
         /// Called as the list is pressed; moving on with the button down drags the selected files
-        /// (their links when none is on disk) out of the list.
+        /// (their links when none is on disk) out of the list. A press that is not on an item,
+        /// such as one on the scrollbar, drags nothing.
         /// </summary>
         public void Drag(ListView listview, DataTable masterList)
         {
             dragStart = Mouse.GetPosition(listview);
             dragMasterList = masterList;
+            dragFromItem = Mouse.DirectlyOver is DependencyObject pressed && ItemsControl.ContainerFromElement(listview, pressed) != null;
             listview.PreviewMouseMove -= listview_PreviewMouseMove;
             listview.PreviewMouseMove += listview_PreviewMouseMove;
         }
@@ -969,7 +972,7 @@ namespace SimpleShareWPF.WPFForm.History
         {
             ListView listview = (ListView)sender;
             Vector moved = e.GetPosition(listview) - dragStart;
-            if (e.LeftButton != MouseButtonState.Pressed || (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance))
+            if (!dragFromItem || e.LeftButton != MouseButtonState.Pressed || (Math.Abs(moved.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(moved.Y) < SystemParameters.MinimumVerticalDragDistance))
             {
                 return;
             }

@@ -14,7 +14,7 @@ namespace SimpleShareWPF.WPFForm.History
     public partial class UC_FileSortMenuControlImages : UserControl
     {
         /// <summary>
-        /// Stored and exposed through the UC_Images property; the sort handlers never read it.
+        /// The Images tab that holds this control, set by the tab; Select All selects its list.
         /// </summary>
         UC_Images uC_Images;
         /// <summary>
@@ -131,7 +131,7 @@ namespace SimpleShareWPF.WPFForm.History
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-            
+            UC_Images.listview.SelectAll();
         }
 
 

@@ -125,7 +125,8 @@ namespace SimpleShareWPF.WPFForm.History
 
         private void Hyperlink_Click(object sender, RoutedEventArgs e)
         {
-
+            // The hub's Videos tab holds the tab that holds this control.
+            ((UC_Videos)captureHistory.tabVideos.Content).listview.SelectAll();
         }
 
 

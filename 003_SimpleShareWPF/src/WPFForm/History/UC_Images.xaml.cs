@@ -85,6 +85,7 @@ namespace SimpleShareWPF.WPFForm.History
 				CaptureHistory = mS_CaptureHistory;
 				imageCache = new SimpleShareWPF.Helpers.ImageCache();
 				UC_Sort.captureHistory = mS_CaptureHistory;
+				UC_Sort.UC_Images = this;
 				UpdateList();
 				contextMenuHelper = new SimpleShareWPF.Helpers.ContextMenuHelper(mS_CaptureHistory
 					);
