@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using SimpleShareWPF.Helpers;
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows;
@@ -9,6 +10,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using GifColor = System.Drawing.Color;
@@ -258,7 +260,7 @@ namespace SimpleShareWPF.WPFForm
             buttonToolHighLighter.PreviewMouseDown += ToolMouseUp;
             Border_btnHighLighter = new Border { Name = "Border_btnHighLighter", Child = buttonToolHighLighter };
 
-            buttonToolMagnifier = new Image { Name = "buttonToolMagnifier" };
+            buttonToolMagnifier = new Image { Name = "buttonToolMagnifier", ToolTip = "Magnifier", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             buttonToolMagnifier.MouseEnter += ButtonToolMagnifier_OnMouseEnter;
             buttonToolMagnifier.MouseLeave += ButtonToolMagnifier_OnMouseLeave;
             buttonToolMagnifier.MouseLeftButtonUp += ButtonToolMagnifier_OnPreviewMouseUp;
@@ -281,17 +283,17 @@ namespace SimpleShareWPF.WPFForm
             BorderBetweenEffectsAndColors = new Border { Name = "BorderBetweenEffectsAndColors" };
 
             // Colors
-            BorderColor = new Border { Name = "BorderColor" };
+            BorderColor = new Border { Name = "BorderColor", Width = 24, Height = 24 };
             BorderColor.MouseLeftButtonUp += imgColorPicker_MouseLeftButtonUp;
-            var borderColorArrow = new Border();
+            var borderColorArrow = new Border { Width = 12, Height = 24, Background = Brushes.Transparent };
             borderColorArrow.MouseLeftButtonUp += imgColorPicker_MouseLeftButtonUp;
             var borderColorHost = new Border { Child = PlaceInColumns(new Grid(), BorderColor, borderColorArrow) };
             borderColorHost.MouseEnter += BorderColor1_MouseEnter;
             borderColorHost.MouseLeave += BorderColor1_MouseLeave;
 
-            FillColor = new Border { Name = "FillColor" };
+            FillColor = new Border { Name = "FillColor", Width = 24, Height = 24 };
             FillColor.MouseLeftButtonUp += imgFillColorPicker_MouseLeftButtonUp;
-            Border_FillColor = new Border { Name = "Border_FillColor" };
+            Border_FillColor = new Border { Name = "Border_FillColor", Width = 12, Height = 24, Background = Brushes.Transparent };
             Border_FillColor.MouseLeftButtonUp += imgFillColorPicker_MouseLeftButtonUp;
             var fillColorHost = new Border { Child = PlaceInColumns(new Grid(), FillColor, Border_FillColor) };
             fillColorHost.MouseEnter += BorderColor1_MouseEnter;
@@ -300,13 +302,13 @@ namespace SimpleShareWPF.WPFForm
             gridcolors = PlaceInColumns(new Grid { Name = "gridcolors" }, borderColorHost, fillColorHost);
 
             // Formatting
-            brdThickness = new Image { Name = "brdThickness" };
+            brdThickness = new Image { Name = "brdThickness", ToolTip = "Thickness", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             gridThickness = new Border { Name = "gridThickness", Child = brdThickness };
             gridThickness.MouseEnter += gridThickness_MouseEnter;
             gridThickness.MouseLeave += gridThickness_MouseLeave;
             gridThickness.MouseLeftButtonUp += gridThickness_MouseLeftButtonUp;
 
-            buttonToolTextFont = new Image { Name = "buttonToolTextFont" };
+            buttonToolTextFont = new Image { Name = "buttonToolTextFont", ToolTip = "Font", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             Border_TextSetting = new Border { Name = "Border_TextSetting", Child = buttonToolTextFont };
             Border_TextSetting.MouseLeftButtonUp += buttonToolTextFont_PreviewMouseDown;
             Border_TextSetting.MouseEnter += Border_TextSetting_MouseEnter;
@@ -315,17 +317,17 @@ namespace SimpleShareWPF.WPFForm
             gridFormating = PlaceInColumns(new Grid { Name = "gridFormating" }, gridThickness, Border_TextSetting);
 
             // Canvas properties
-            BorderBGColor = new Border { Name = "BorderBGColor" };
+            BorderBGColor = new Border { Name = "BorderBGColor", Width = 24, Height = 24 };
             BorderBGColor.MouseLeftButtonUp += imgBGColorPicker_MouseLeftButtonUp;
-            var bgColorArrow = new Border();
+            var bgColorArrow = new Border { Width = 12, Height = 24, Background = Brushes.Transparent };
             bgColorArrow.MouseLeftButtonUp += imgBGColorPicker_MouseLeftButtonUp;
             var bgColorHost = new Border { Child = PlaceInColumns(new Grid(), BorderBGColor, bgColorArrow) };
             bgColorHost.MouseEnter += BorderColor1_MouseEnter;
             bgColorHost.MouseLeave += BorderColor1_MouseLeave;
 
-            SizeChooser = new Image { Name = "SizeChooser" };
+            SizeChooser = new Image { Name = "SizeChooser", ToolTip = "Size", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             SizeChooser.MouseLeftButtonUp += SizeChooser_MouseLeftButtonUp;
-            Border_SizeChooser = new Border { Name = "Border_SizeChooser" };
+            Border_SizeChooser = new Border { Name = "Border_SizeChooser", Width = 12, Height = 24, Background = Brushes.Transparent };
             Border_SizeChooser.MouseLeftButtonUp += SizeChooser_MouseLeftButtonUp;
             var sizeChooserHost = new Border { Child = PlaceInColumns(new Grid(), SizeChooser, Border_SizeChooser) };
             sizeChooserHost.MouseEnter += BorderColor1_MouseEnter;
@@ -341,14 +343,14 @@ namespace SimpleShareWPF.WPFForm
 
             // Share - preview
             imgPreview = new Image { Name = "imgPreview" };
-            txtPreview = new TextBlock { Name = "txtPreview" };
+            txtPreview = new TextBlock { Name = "txtPreview", Text = "Preview" };
             imgPreviewArrow = new Image { Name = "imgPreviewArrow" };
             stkPreview = new StackPanel { Name = "stkPreview", Orientation = Orientation.Horizontal };
             stkPreview.Children.Add(txtPreview);
             stkPreview.Children.Add(imgPreviewArrow);
-            mnuPreviewAsVideo = new MenuItem { Name = "mnuPreviewAsVideo" };
-            mnuPreviewAsGIF = new MenuItem { Name = "mnuPreviewAsGIF" };
-            mnuPreviewAsMenu = new MenuItem { Name = "mnuPreviewAsMenu" };
+            mnuPreviewAsVideo = new MenuItem { Name = "mnuPreviewAsVideo", Header = "As Video" };
+            mnuPreviewAsGIF = new MenuItem { Name = "mnuPreviewAsGIF", Header = "As GIF" };
+            mnuPreviewAsMenu = new MenuItem { Name = "mnuPreviewAsMenu", Header = "Preview" };
             mnuPreviewAsMenu.Items.Add(mnuPreviewAsVideo);
             mnuPreviewAsMenu.Items.Add(mnuPreviewAsGIF);
             previewAsMenu = new Menu { Name = "previewAsMenu" };
@@ -364,16 +366,16 @@ namespace SimpleShareWPF.WPFForm
 
             // Share - single click save
             imgSaveShareSingleClick = new Image { Name = "imgSaveShareSingleClick" };
-            txtSingleClick = new TextBlock { Name = "txtSingleClick" };
+            txtSingleClick = new TextBlock { Name = "txtSingleClick", Text = "Single Click" };
             imgSaveShareSingleArrowClick = new Image { Name = "imgSaveShareSingleArrowClick", Visibility = Visibility.Collapsed };
             stkSingleClickText = new StackPanel { Name = "stkSingleClickText", Orientation = Orientation.Horizontal };
             stkSingleClickText.Children.Add(imgSaveShareSingleClick);
             stkSingleClickText.Children.Add(txtSingleClick);
             stkSingleClickText.Children.Add(imgSaveShareSingleArrowClick);
-            txtOnline = new TextBlock { Name = "txtOnline" };
-            mnuSaveAsVideo = new MenuItem { Name = "mnuSaveAsVideo" };
-            mnuSaveAsGIF = new MenuItem { Name = "mnuSaveAsGIF" };
-            mnuSaveOnCloudAsMenu = new MenuItem { Name = "mnuSaveOnCloudAsMenu" };
+            txtOnline = new TextBlock { Name = "txtOnline", Text = "Online" };
+            mnuSaveAsVideo = new MenuItem { Name = "mnuSaveAsVideo", Header = "As Video" };
+            mnuSaveAsGIF = new MenuItem { Name = "mnuSaveAsGIF", Header = "As GIF" };
+            mnuSaveOnCloudAsMenu = new MenuItem { Name = "mnuSaveOnCloudAsMenu", Header = "Save & Share" };
             mnuSaveOnCloudAsMenu.Items.Add(mnuSaveAsVideo);
             mnuSaveOnCloudAsMenu.Items.Add(mnuSaveAsGIF);
             mnuSaveOnCloudAsMenu.MouseLeave += MnuSaveOnCloudAsMenu_OnMouseLeave;
@@ -390,11 +392,11 @@ namespace SimpleShareWPF.WPFForm
 
             // Share - name and save
             imgSaveShare = new Image { Name = "imgSaveShare" };
-            txtNameAnd = new TextBlock { Name = "txtNameAnd" };
+            txtNameAnd = new TextBlock { Name = "txtNameAnd", Text = "Name and" };
             stkNameAndSave = new StackPanel { Name = "stkNameAndSave", Orientation = Orientation.Horizontal };
             stkNameAndSave.Children.Add(imgSaveShare);
             stkNameAndSave.Children.Add(txtNameAnd);
-            txtSaveShare = new TextBlock { Name = "txtSaveShare" };
+            txtSaveShare = new TextBlock { Name = "txtSaveShare", Text = "Save" };
             stkSaveandShare = new StackPanel { Name = "stkSaveandShare" };
             stkSaveandShare.Children.Add(stkNameAndSave);
             stkSaveandShare.Children.Add(txtSaveShare);
@@ -405,7 +407,7 @@ namespace SimpleShareWPF.WPFForm
 
             // Share - save locally
             imgSavelocally = new Image { Name = "imgSavelocally" };
-            txtSavelocally = new TextBlock { Name = "txtSavelocally" };
+            txtSavelocally = new TextBlock { Name = "txtSavelocally", Text = "Save Locally" };
             stkSavelocally = new StackPanel { Name = "stkSavelocally" };
             stkSavelocally.Children.Add(imgSavelocally);
             stkSavelocally.Children.Add(txtSavelocally);
@@ -415,19 +417,19 @@ namespace SimpleShareWPF.WPFForm
             saveLocallyRect = new Rectangle { Name = "saveLocallyRect" };
 
             // Share - more
-            mnuCopyToClip = new MenuItem { Name = "mnuCopyToClip" };
+            mnuCopyToClip = new MenuItem { Name = "mnuCopyToClip", Header = "Copy to Clipboard" };
             mnuCopyToClip.Click += Menu_CopyToClipboard_Click;
-            mnuUploadYoutube = new MenuItem { Name = "mnuUploadYoutube", Visibility = Visibility.Collapsed };
+            mnuUploadYoutube = new MenuItem { Name = "mnuUploadYoutube", Header = "YouTube", Visibility = Visibility.Collapsed };
             mnuUploadYoutube.Click += Menu_UploadYoutube_Click;
-            _menuEmailAsAttachment = new MenuItem { Name = "_menuEmailAsAttachment" };
+            _menuEmailAsAttachment = new MenuItem { Name = "_menuEmailAsAttachment", Header = "As Attachment" };
             _menuEmailAsAttachment.Click += menuEmailAsAttachment_Click;
-            _menuEmailAsLink = new MenuItem { Name = "_menuEmailAsLink" };
+            _menuEmailAsLink = new MenuItem { Name = "_menuEmailAsLink", Header = "As Link" };
             _menuEmailAsLink.Click += menuEmailAsLink_Click;
-            _menuEmail = new MenuItem { Name = "_menuEmail" };
+            _menuEmail = new MenuItem { Name = "_menuEmail", Header = "Email" };
             _menuEmail.Items.Add(_menuEmailAsAttachment);
             _menuEmail.Items.Add(_menuEmailAsLink);
-            _menuPrint = new MenuItem { Name = "_menuPrint", Command = ApplicationCommands.Print };
-            mnuMoreMenu = new MenuItem { Name = "mnuMoreMenu" };
+            _menuPrint = new MenuItem { Name = "_menuPrint", Header = "Print", Command = ApplicationCommands.Print };
+            mnuMoreMenu = new MenuItem { Name = "mnuMoreMenu", Header = Constant.Constant.Text_More };
             mnuMoreMenu.Items.Add(mnuCopyToClip);
             mnuMoreMenu.Items.Add(mnuUploadYoutube);
             mnuMoreMenu.Items.Add(_menuEmail);
@@ -436,7 +438,7 @@ namespace SimpleShareWPF.WPFForm
             moreMenu.Items.Add(mnuMoreMenu);
             moreMenu.MouseEnter += btn_Upload_MouseEnter;
             moreMenu.MouseLeave += btn_Upload_MouseLeave;
-            txtShare = new TextBlock { Name = "txtShare" };
+            txtShare = new TextBlock { Name = "txtShare", Text = "Share" };
             imgShare = new Image { Name = "imgShare" };
             stckMore = new StackPanel { Name = "stckMore" };
             stckMore.Children.Add(moreMenu);
@@ -464,22 +466,22 @@ namespace SimpleShareWPF.WPFForm
                 gridcolors, gridFormating, gridCanvasProperties, grid_Share);
 
             // Crop tray
-            btn_Crop = new Button { Name = "btn_Crop" };
+            btn_Crop = new Button { Name = "btn_Crop", Content = "Crop" };
             btn_Crop.Click += Button_Click;
-            btn_Crop_Cancle = new Button { Name = "btn_Crop_Cancle" };
+            btn_Crop_Cancle = new Button { Name = "btn_Crop_Cancle", Content = "Cancel" };
             btn_Crop_Cancle.Click += btn_Crop_Cancle_Click;
             Crop_Tray = PlaceInColumns(new Grid { Name = "Crop_Tray", Visibility = Visibility.Collapsed }, btn_Crop, btn_Crop_Cancle);
 
             // Eraser popup
-            var eraserClose = new Image();
+            var eraserClose = new Image { ToolTip = "Close", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             eraserClose.MouseLeftButtonUp += EraserClose_MouseLeftButtonUp;
-            imgEraserMinus = new Image { Name = "imgEraserMinus" };
+            imgEraserMinus = new Image { Name = "imgEraserMinus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             imgEraserMinus.MouseLeftButtonUp += ImgEraserMinus_OnMouseLeftButtonUp;
             gridEraserMinus = new Grid { Name = "gridEraserMinus" };
             gridEraserMinus.Children.Add(imgEraserMinus);
             var eraserSizeSlider = new Slider { Minimum = 2, Maximum = 10 };
             eraserSizeSlider.PreviewMouseUp += EraserSizeSlider_OnPreviewMouseUp;
-            imgEraserPlus = new Image { Name = "imgEraserPlus" };
+            imgEraserPlus = new Image { Name = "imgEraserPlus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             imgEraserPlus.MouseLeftButtonUp += ImgEraserPlus_OnMouseLeftButtonUp;
             gridEraserPlus = new Grid { Name = "gridEraserPlus" };
             gridEraserPlus.Children.Add(imgEraserPlus);
@@ -489,7 +491,7 @@ namespace SimpleShareWPF.WPFForm
             EraserPopup = new Popup { Name = "EraserPopup", Child = eraserPanel };
 
             // Magnifier popup
-            imgMagnifyMinus = new Image { Name = "imgMagnifyMinus" };
+            imgMagnifyMinus = new Image { Name = "imgMagnifyMinus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             imgMagnifyMinus.MouseLeftButtonUp += ImgMagnifyMinus_OnMouseLeftButtonUp;
             gridMagnifyMinus = new Grid { Name = "gridMagnifyMinus" };
             gridMagnifyMinus.Children.Add(imgMagnifyMinus);
@@ -502,7 +504,7 @@ namespace SimpleShareWPF.WPFForm
                 magnifyScaleSlider.SetBinding(RangeBase.ValueProperty, new Binding("MagnifyingScale") { Source = this });
             };
             magnifyScaleSlider.PreviewMouseUp += MagnifyScaleSlider_OnPreviewMouseUp;
-            imgMagnifyPlus = new Image { Name = "imgMagnifyPlus" };
+            imgMagnifyPlus = new Image { Name = "imgMagnifyPlus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             imgMagnifyPlus.MouseLeftButtonUp += ImgMagnifyPlus_OnMouseLeftButtonUp;
             gridMagnifyPlus = new Grid { Name = "gridMagnifyPlus" };
             gridMagnifyPlus.Children.Add(imgMagnifyPlus);
@@ -570,7 +572,7 @@ namespace SimpleShareWPF.WPFForm
             Color10 = CreateColorSwatch("Color10");
             Color11 = CreateColorSwatch("Color11");
             Color12 = CreateColorSwatch("Color12");
-            btnMoreColor = new Button { Name = "btnMoreColor" };
+            btnMoreColor = new Button { Name = "btnMoreColor", Content = "More Colors" };
             btnMoreColor.Click += btnMoreColor_Click;
             var colorPanel = new WrapPanel();
             colorPanel.Children.Add(Color4);
@@ -594,7 +596,7 @@ namespace SimpleShareWPF.WPFForm
             _Color9 = CreateColorSwatch("_Color9");
             _Color10 = CreateColorSwatch("_Color10");
             _Color11 = CreateColorSwatch("_Color11");
-            btnMoreBGColor = new Button { Name = "btnMoreBGColor" };
+            btnMoreBGColor = new Button { Name = "btnMoreBGColor", Content = "More Colors" };
             btnMoreBGColor.Click += btnMoreColor_Click;
             var bgColorPanel = new WrapPanel();
             bgColorPanel.Children.Add(_Color4);
@@ -644,8 +646,10 @@ namespace SimpleShareWPF.WPFForm
         private Image CreateToolImage(string name, string tag)
         {
             // The tool icons share one set of hover handlers and several share ToolMouseUp: they
-            // tell the tools apart by the Tag, which ToolMouseUp parses as a ToolType name.
-            var image = new Image { Name = name, Tag = tag };
+            // tell the tools apart by the Tag, which ToolMouseUp parses as a ToolType name. The art
+            // is missing, so the face is the blank IMAGEEMPTY placeholder (an Image with no Source
+            // takes no clicks) and the Tag doubles as the ToolTip that tells the blank tools apart.
+            var image = new Image { Name = name, Tag = tag, ToolTip = tag, Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
             image.MouseEnter += ToolMouseEnter;
             image.MouseLeave += ToolMouseLeave;
             return image;
@@ -657,7 +661,8 @@ namespace SimpleShareWPF.WPFForm
         /// </summary>
         private Border CreateColorSwatch(string name)
         {
-            var swatch = new Border { Name = name };
+            // A Border with no Background takes no clicks; LoadColors paints slots 4 to 10 over this.
+            var swatch = new Border { Name = name, Width = 24, Height = 24, Background = Brushes.Transparent };
             swatch.MouseLeftButtonUp += ChangeColor_MouseLeftButtonUp;
             return swatch;
         }

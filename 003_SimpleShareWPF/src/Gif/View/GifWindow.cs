@@ -352,11 +352,19 @@ namespace SimpleShareWPF.Gif.View
             {
                 this.Dispatcher.Invoke(() =>
                 {
-                    // While the starting note is visible, the editor tools stay disabled.
+                    // While the starting note is visible, the editor tools stay disabled; once it
+                    // is gone (the frames have loaded) the tray and the menu items come back, unless
+                    // a preview is showing: OnVideoPlayingChanged brings them back when it stops.
                     if (GetViewModel().IsStartingNoteVisible)
                     {
                         EditorIconTray.DisableforSlideshowEffect();
                         RefreshEditorMenuOptions(!GetViewModel().IsStartingNoteVisible);
+                    }
+                    else if (!GetViewModel().IsMediaElementVisible)
+                    {
+                        EditorIconTray.IsEnabled = true;
+                        EditorIconTray.EnableForSlideshowEffect();
+                        RefreshEditorMenuOptions(true);
                     }
                 });
             }

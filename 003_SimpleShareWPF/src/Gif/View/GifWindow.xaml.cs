@@ -86,7 +86,7 @@ namespace SimpleShareWPF.Gif.View
             {
                 InitializeEditorTray();
                 // While the starting note is shown, the tray and the save, preview and rename menu
-                // items stay disabled. They are enabled only once the note is gone.
+                // items stay disabled. OnNotifyForStartingNote enables them once the note is gone.
                 EditorIconTray.IsEnabled = !GetViewModel().IsStartingNoteVisible;
 
                 if (GetViewModel().IsStartingNoteVisible)
