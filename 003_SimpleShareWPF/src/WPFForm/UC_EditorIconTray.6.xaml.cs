@@ -186,6 +186,12 @@ namespace SimpleShareWPF.WPFForm
         internal Image CustomizeTickImage;
 
         /// <summary>
+        /// The art is missing: the clickable images share this blank placeholder face, decoded
+        /// once (an Image with no Source takes no clicks).
+        /// </summary>
+        private readonly BitmapImage blankFace = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY));
+
+        /// <summary>
         /// Builds the whole toolbar in code. Each element is created and wired before it is placed,
         /// and the order of the PlaceInColumns arguments is the left-to-right order on screen.
         /// icon_Tray and Crop_Tray both sit in the root grid's single cell; Crop_Tray starts
@@ -260,7 +266,7 @@ namespace SimpleShareWPF.WPFForm
             buttonToolHighLighter.PreviewMouseDown += ToolMouseUp;
             Border_btnHighLighter = new Border { Name = "Border_btnHighLighter", Child = buttonToolHighLighter };
 
-            buttonToolMagnifier = new Image { Name = "buttonToolMagnifier", ToolTip = "Magnifier", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            buttonToolMagnifier = new Image { Name = "buttonToolMagnifier", ToolTip = "Magnifier", Width = 24, Height = 24, Source = blankFace };
             buttonToolMagnifier.MouseEnter += ButtonToolMagnifier_OnMouseEnter;
             buttonToolMagnifier.MouseLeave += ButtonToolMagnifier_OnMouseLeave;
             buttonToolMagnifier.MouseLeftButtonUp += ButtonToolMagnifier_OnPreviewMouseUp;
@@ -302,13 +308,13 @@ namespace SimpleShareWPF.WPFForm
             gridcolors = PlaceInColumns(new Grid { Name = "gridcolors" }, borderColorHost, fillColorHost);
 
             // Formatting
-            brdThickness = new Image { Name = "brdThickness", ToolTip = "Thickness", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            brdThickness = new Image { Name = "brdThickness", ToolTip = "Thickness", Width = 24, Height = 24, Source = blankFace };
             gridThickness = new Border { Name = "gridThickness", Child = brdThickness };
             gridThickness.MouseEnter += gridThickness_MouseEnter;
             gridThickness.MouseLeave += gridThickness_MouseLeave;
             gridThickness.MouseLeftButtonUp += gridThickness_MouseLeftButtonUp;
 
-            buttonToolTextFont = new Image { Name = "buttonToolTextFont", ToolTip = "Font", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            buttonToolTextFont = new Image { Name = "buttonToolTextFont", ToolTip = "Font", Width = 24, Height = 24, Source = blankFace };
             Border_TextSetting = new Border { Name = "Border_TextSetting", Child = buttonToolTextFont };
             Border_TextSetting.MouseLeftButtonUp += buttonToolTextFont_PreviewMouseDown;
             Border_TextSetting.MouseEnter += Border_TextSetting_MouseEnter;
@@ -325,7 +331,7 @@ namespace SimpleShareWPF.WPFForm
             bgColorHost.MouseEnter += BorderColor1_MouseEnter;
             bgColorHost.MouseLeave += BorderColor1_MouseLeave;
 
-            SizeChooser = new Image { Name = "SizeChooser", ToolTip = "Size", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            SizeChooser = new Image { Name = "SizeChooser", ToolTip = "Size", Width = 24, Height = 24, Source = blankFace };
             SizeChooser.MouseLeftButtonUp += SizeChooser_MouseLeftButtonUp;
             Border_SizeChooser = new Border { Name = "Border_SizeChooser", Width = 12, Height = 24, Background = Brushes.Transparent };
             Border_SizeChooser.MouseLeftButtonUp += SizeChooser_MouseLeftButtonUp;
@@ -473,15 +479,15 @@ namespace SimpleShareWPF.WPFForm
             Crop_Tray = PlaceInColumns(new Grid { Name = "Crop_Tray", Visibility = Visibility.Collapsed }, btn_Crop, btn_Crop_Cancle);
 
             // Eraser popup
-            var eraserClose = new Image { ToolTip = "Close", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            var eraserClose = new Image { ToolTip = "Close", Width = 24, Height = 24, Source = blankFace };
             eraserClose.MouseLeftButtonUp += EraserClose_MouseLeftButtonUp;
-            imgEraserMinus = new Image { Name = "imgEraserMinus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            imgEraserMinus = new Image { Name = "imgEraserMinus", Width = 24, Height = 24, Source = blankFace };
             imgEraserMinus.MouseLeftButtonUp += ImgEraserMinus_OnMouseLeftButtonUp;
             gridEraserMinus = new Grid { Name = "gridEraserMinus" };
             gridEraserMinus.Children.Add(imgEraserMinus);
             var eraserSizeSlider = new Slider { Minimum = 2, Maximum = 10 };
             eraserSizeSlider.PreviewMouseUp += EraserSizeSlider_OnPreviewMouseUp;
-            imgEraserPlus = new Image { Name = "imgEraserPlus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            imgEraserPlus = new Image { Name = "imgEraserPlus", Width = 24, Height = 24, Source = blankFace };
             imgEraserPlus.MouseLeftButtonUp += ImgEraserPlus_OnMouseLeftButtonUp;
             gridEraserPlus = new Grid { Name = "gridEraserPlus" };
             gridEraserPlus.Children.Add(imgEraserPlus);
@@ -491,7 +497,7 @@ namespace SimpleShareWPF.WPFForm
             EraserPopup = new Popup { Name = "EraserPopup", Child = eraserPanel };
 
             // Magnifier popup
-            imgMagnifyMinus = new Image { Name = "imgMagnifyMinus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            imgMagnifyMinus = new Image { Name = "imgMagnifyMinus", Width = 24, Height = 24, Source = blankFace };
             imgMagnifyMinus.MouseLeftButtonUp += ImgMagnifyMinus_OnMouseLeftButtonUp;
             gridMagnifyMinus = new Grid { Name = "gridMagnifyMinus" };
             gridMagnifyMinus.Children.Add(imgMagnifyMinus);
@@ -504,7 +510,7 @@ namespace SimpleShareWPF.WPFForm
                 magnifyScaleSlider.SetBinding(RangeBase.ValueProperty, new Binding("MagnifyingScale") { Source = this });
             };
             magnifyScaleSlider.PreviewMouseUp += MagnifyScaleSlider_OnPreviewMouseUp;
-            imgMagnifyPlus = new Image { Name = "imgMagnifyPlus", Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            imgMagnifyPlus = new Image { Name = "imgMagnifyPlus", Width = 24, Height = 24, Source = blankFace };
             imgMagnifyPlus.MouseLeftButtonUp += ImgMagnifyPlus_OnMouseLeftButtonUp;
             gridMagnifyPlus = new Grid { Name = "gridMagnifyPlus" };
             gridMagnifyPlus.Children.Add(imgMagnifyPlus);
@@ -646,10 +652,9 @@ namespace SimpleShareWPF.WPFForm
         private Image CreateToolImage(string name, string tag)
         {
             // The tool icons share one set of hover handlers and several share ToolMouseUp: they
-            // tell the tools apart by the Tag, which ToolMouseUp parses as a ToolType name. The art
-            // is missing, so the face is the blank IMAGEEMPTY placeholder (an Image with no Source
-            // takes no clicks) and the Tag doubles as the ToolTip that tells the blank tools apart.
-            var image = new Image { Name = name, Tag = tag, ToolTip = tag, Width = 24, Height = 24, Source = new BitmapImage(new Uri(Constant.Constant.IMAGEEMPTY)) };
+            // tell the tools apart by the Tag, which ToolMouseUp parses as a ToolType name. The Tag
+            // doubles as the ToolTip that tells the blank tools apart.
+            var image = new Image { Name = name, Tag = tag, ToolTip = tag, Width = 24, Height = 24, Source = blankFace };
             image.MouseEnter += ToolMouseEnter;
             image.MouseLeave += ToolMouseLeave;
             return image;
