@@ -6,6 +6,10 @@ using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Win32;
 using Xunit;
 
+// One test at a time: the custom actions move and delete the AppData folder that other tests' log
+// lines create, and fontconfig under Mono aborts the process when fonts are matched from two threads.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SimpleShare.Tests
 {
     /// <summary>Jobs 20-22: the installer's custom actions, run with HOME pointed at a temporary folder.</summary>
