@@ -52,9 +52,10 @@ namespace SimpleShareWPF.HTTP
                         else if (header.Key == "Cookie")
                         {
                             // Callers pass the session cookie's value; it goes out under the name
-                            // that the saved cookie (name=value) carries.
+                            // that the saved cookie (name=value) carries, or _felix_session_id when none is saved.
                             string saved = AppConfig.GetInstance().SessionCookie;
-                            request.Headers[header.Key] = saved.Substring(0, saved.IndexOf('=') + 1) + header.Value;
+                            string name = string.IsNullOrEmpty(saved) ? "_felix_session_id=" : saved.Substring(0, saved.IndexOf('=') + 1);
+                            request.Headers[header.Key] = name + header.Value;
                         }
                         else
                             request.Headers[header.Key] = header.Value;
