@@ -339,7 +339,7 @@ namespace SimpleShareWPF.WPFForm
             sizeChooserHost.MouseEnter += BorderColor1_MouseEnter;
             sizeChooserHost.MouseLeave += BorderColor1_MouseLeave;
 
-            chkboxMaintainAspectRatio = new CheckBox { Name = "chkboxMaintainAspectRatio" };
+            chkboxMaintainAspectRatio = new CheckBox { Name = "chkboxMaintainAspectRatio", Content = "Maintain aspect ratio" };
             gridMaintainAspectRatio = new StackPanel { Name = "gridMaintainAspectRatio", Orientation = Orientation.Horizontal };
             gridMaintainAspectRatio.Children.Add(chkboxMaintainAspectRatio);
 
@@ -485,7 +485,7 @@ namespace SimpleShareWPF.WPFForm
             imgEraserMinus.MouseLeftButtonUp += ImgEraserMinus_OnMouseLeftButtonUp;
             gridEraserMinus = new Grid { Name = "gridEraserMinus" };
             gridEraserMinus.Children.Add(imgEraserMinus);
-            var eraserSizeSlider = new Slider { Minimum = 2, Maximum = 10 };
+            var eraserSizeSlider = new Slider { Width = 160, Minimum = 2, Maximum = 10 };
             eraserSizeSlider.PreviewMouseUp += EraserSizeSlider_OnPreviewMouseUp;
             imgEraserPlus = new Image { Name = "imgEraserPlus", Width = 24, Height = 24, Source = blankFace };
             imgEraserPlus.MouseLeftButtonUp += ImgEraserPlus_OnMouseLeftButtonUp;
@@ -501,7 +501,7 @@ namespace SimpleShareWPF.WPFForm
             imgMagnifyMinus.MouseLeftButtonUp += ImgMagnifyMinus_OnMouseLeftButtonUp;
             gridMagnifyMinus = new Grid { Name = "gridMagnifyMinus" };
             gridMagnifyMinus.Children.Add(imgMagnifyMinus);
-            magnifyScaleSlider = new Slider { Name = "magnifyScaleSlider", Minimum = 100, Maximum = 500 };
+            magnifyScaleSlider = new Slider { Name = "magnifyScaleSlider", Width = 160, Minimum = 100, Maximum = 500 };
             // Bound once the host has given the tray its canvas: the first read of EraserSize and
             // MagnifyingScale takes the stored sizes and hands them to that canvas.
             Loaded += (sender, e) =>
@@ -521,16 +521,16 @@ namespace SimpleShareWPF.WPFForm
             };
 
             // Thickness popup
-            zoomoutimage = new Image { Name = "zoomoutimage" };
+            zoomoutimage = new Image { Name = "zoomoutimage", Width = 24, Height = 24, Source = blankFace };
             zoomoutimage.MouseLeftButtonUp += zoomoutimahe_MouseLeftButtonUp;
             zoomoutimage.MouseEnter += zoomoutimage_MouseEnter;
             zoomoutimage.MouseLeave += zoomoutimage_MouseLeave;
             thicknessIn = new Grid { Name = "thicknessIn" };
             thicknessIn.Children.Add(zoomoutimage);
-            sliderScale = new Slider { Name = "sliderScale", Maximum = 15 };
+            sliderScale = new Slider { Name = "sliderScale", Width = 160, Maximum = 15 };
             sliderScale.PreviewMouseUp += MySliderThickness_DragCompleted;
             sliderScale.ValueChanged += sliderScale_ValueChanged;
-            zoominimage = new Image { Name = "zoominimage" };
+            zoominimage = new Image { Name = "zoominimage", Width = 24, Height = 24, Source = blankFace };
             zoominimage.MouseLeftButtonUp += zoomoutimahe_MouseLeftButtonUp;
             zoominimage.MouseEnter += zoominimage_MouseEnter;
             zoominimage.MouseLeave += zoominimage_MouseLeave;
@@ -542,21 +542,21 @@ namespace SimpleShareWPF.WPFForm
                 Name = "SaveAndShareTooltipPopup",
                 Child = PlaceInColumns(new Grid(), thicknessIn, sliderScale, thicknessOut, thicknessLevel)
             };
-            popup = new Popup { Name = "popup", Child = SaveAndShareTooltipPopup };
+            popup = new Popup { Name = "popup", Child = SaveAndShareTooltipPopup, StaysOpen = false, PlacementTarget = gridThickness, Placement = PlacementMode.Bottom };
 
             // Text popup
             comboFonts = new ComboBox { Name = "comboFonts", SelectedValuePath = "Source" };
             comboFonts.SelectionChanged += comboFonts_SelectionChanged;
-            FontSizeInimage = new Image { Name = "FontSizeInimage" };
+            FontSizeInimage = new Image { Name = "FontSizeInimage", Width = 24, Height = 24, Source = blankFace };
             FontSizeInimage.MouseLeftButtonUp += zoomoutimahe_MouseLeftButtonUp;
             FontSizeInimage.MouseEnter += zoomoutimage_MouseEnter;
             FontSizeInimage.MouseLeave += zoomoutimage_MouseLeave;
             FontSizeIn = new Grid { Name = "FontSizeIn" };
             FontSizeIn.Children.Add(FontSizeInimage);
-            sliderScaleFontSize = new Slider { Name = "sliderScaleFontSize", Maximum = 72 };
+            sliderScaleFontSize = new Slider { Name = "sliderScaleFontSize", Width = 160, Maximum = 72 };
             sliderScaleFontSize.PreviewMouseUp += MySlider_DragCompleted;
             sliderScaleFontSize.ValueChanged += sliderScaleFontSize_ValueChanged;
-            FontSizeOutimage = new Image { Name = "FontSizeOutimage" };
+            FontSizeOutimage = new Image { Name = "FontSizeOutimage", Width = 24, Height = 24, Source = blankFace };
             FontSizeOutimage.MouseLeftButtonUp += zoomoutimahe_MouseLeftButtonUp;
             FontSizeOutimage.MouseEnter += zoominimage_MouseEnter;
             FontSizeOutimage.MouseLeave += zoominimage_MouseLeave;
@@ -566,7 +566,7 @@ namespace SimpleShareWPF.WPFForm
             var textPanel = new StackPanel();
             textPanel.Children.Add(comboFonts);
             textPanel.Children.Add(PlaceInColumns(new Grid(), FontSizeIn, sliderScaleFontSize, FontSizeOut, FontSizeLevel));
-            popupText = new Popup { Name = "popupText", Child = textPanel };
+            popupText = new Popup { Name = "popupText", Child = textPanel, StaysOpen = false, PlacementTarget = Border_TextSetting, Placement = PlacementMode.Bottom };
 
             // Color popup
             Color4 = CreateColorSwatch("Color4");
@@ -591,7 +591,7 @@ namespace SimpleShareWPF.WPFForm
             colorPanel.Children.Add(Color11);
             colorPanel.Children.Add(Color12);
             colorPanel.Children.Add(btnMoreColor);
-            popupColor = new Popup { Name = "popupColor", Child = colorPanel };
+            popupColor = new Popup { Name = "popupColor", Child = colorPanel, StaysOpen = false, PlacementTarget = gridcolors, Placement = PlacementMode.Bottom };
 
             // Background color popup
             _Color4 = CreateColorSwatch("_Color4");
@@ -614,14 +614,14 @@ namespace SimpleShareWPF.WPFForm
             bgColorPanel.Children.Add(_Color10);
             bgColorPanel.Children.Add(_Color11);
             bgColorPanel.Children.Add(btnMoreBGColor);
-            bgColorPopup = new Popup { Name = "bgColorPopup", Child = bgColorPanel };
+            bgColorPopup = new Popup { Name = "bgColorPopup", Child = bgColorPanel, StaysOpen = false, PlacementTarget = bgColorHost, Placement = PlacementMode.Bottom };
 
             // Slideshow size popup
             slideShowSizeList = new ListView { Name = "slideShowSizeList" };
             slideShowSizeList.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("SlideshowOutputResolutionList") { Source = this });
             slideShowSizeList.SetBinding(Selector.SelectedItemProperty, new Binding("SelectedSlideshowOutputResolution") { Source = this });
             slideShowSizeList.SelectionChanged += SlideshowOutput_SelectionChanged;
-            var customizeText = new TextBlock();
+            var customizeText = new TextBlock { Text = "Customize" };
             customizeText.MouseLeftButtonUp += CustomizeSlideshowOutput_MouseLeftButtonUp;
             CustomizeTickImage = new Image { Name = "CustomizeTickImage" };
             var customizePanel = new StackPanel { Orientation = Orientation.Horizontal };
@@ -630,7 +630,7 @@ namespace SimpleShareWPF.WPFForm
             var slideshowPanel = new StackPanel();
             slideshowPanel.Children.Add(slideShowSizeList);
             slideshowPanel.Children.Add(customizePanel);
-            slideshowSizePopup = new Popup { Name = "slideshowSizePopup", Child = slideshowPanel };
+            slideshowSizePopup = new Popup { Name = "slideshowSizePopup", Child = slideshowPanel, StaysOpen = false, PlacementTarget = SizeChooser, Placement = PlacementMode.Bottom };
 
             var root = new Grid();
             root.Children.Add(icon_Tray);
