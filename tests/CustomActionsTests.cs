@@ -97,10 +97,11 @@ namespace SimpleShare.Tests
         }
 
         [Fact]
-        public void OlderVersionWithoutAppDataFolderFailsTheAction()
+        public void OlderVersionWithoutAppDataFolderSucceeds()
         {
             InstallOlderVersion();
-            Assert.Throws<DirectoryNotFoundException>(() => CustomActions.BeforeCustomAction(Session()));
+            Assert.Equal(ActionResult.Success, CustomActions.BeforeCustomAction(Session()));
+            Assert.False(Directory.Exists(Parked));
         }
 
         [Fact]

@@ -52,9 +52,21 @@ namespace InsatllCustomActions
                 }
                 //moving data
                 session.Log("Moving  TinyTakeFolder");
-                // DirectoryCopy throws if the AppData folder is missing. Nothing in this method
-                // catches it, so the custom action fails instead of returning Success.
-                DirectoryCopy(newTT, tempOldTT, true);
+                // DirectoryCopy throws if the AppData folder is missing or a file cannot be read.
+                // The partial copy is then removed and the AppData folder is left in place.
+                try
+                {
+                    DirectoryCopy(newTT, tempOldTT, true);
+                }
+                catch (Exception ex)
+                {
+                    session.Log("Moving  TinyTakeFolder failed--" + ex.Message);
+                    if (Directory.Exists(tempOldTT))
+                    {
+                        DeleteFolder(new DirectoryInfo(tempOldTT));
+                    }
+                    return ActionResult.Success;
+                }
 
                 //deleting existing folder if exists
                 if (Directory.Exists(newTT))
