@@ -45,6 +45,10 @@ namespace SimpleShare.Tests
             Assert.Equal(HttpUtility.UrlEncode(path), received.TrimEnd('\r', '\n'));
             Assert.DoesNotContain("\n", received.TrimEnd('\r', '\n'));
             Assert.Equal(path, HttpUtility.UrlDecode(received.TrimEnd('\r', '\n')));
+
+            // Several paths stay apart: the main app's Invoker splits the text on '/'.
+            received = SendToProxy(new List<string> { "C:\\a.png", "C:\\b.png" });
+            Assert.Equal(new[] { "C:\\a.png", "C:\\b.png", "" }, HttpUtility.UrlDecode(received.TrimEnd('\r', '\n')).Split('/'));
         }
 
         [Fact]

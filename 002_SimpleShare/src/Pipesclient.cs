@@ -61,11 +61,11 @@ namespace SimpleShare
                 }
                 else
                 {
-                    // Items are joined with no separator; the receiving Invoker splits the text on
+                    // Each item is followed by '/'; the receiving Invoker splits the text on
                     // '/'.
                     for (int item = 0; item < Runtime_ArgumentList.Count; item++)
                     {
-                        message += Runtime_ArgumentList[item];
+                        message += Runtime_ArgumentList[item] + "/";
                     }
                 }
             }
