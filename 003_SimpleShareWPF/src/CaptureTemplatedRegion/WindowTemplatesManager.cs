@@ -193,10 +193,11 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
                                 // restored.
                                 if (IsDuplicateShortcutGlobally() && AddTemplateResponse != null)
                                 {
-                                    // No response is raised on this path; the caller gets neither
-                                    // success nor failure from this method.
+                                    // The caller is told that the hotkey clashes.
                                     instance.FixedRegionTemplates = oldConfig;
-
+                                    AddTemplateResponse(AddTemplateResponseEnum.DuplicateShortcutkey, "Unable to register below Hot keys as it is already in use.\n\n"
+                                        + template.TemplateName + " : " + template.Shortcut + "\n\n"
+                                        + "Please select a different hot key.");
                                     return;
                                 }
 
@@ -255,7 +256,9 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
                                     if (!string.IsNullOrEmpty(template.Shortcut) && IsDuplicateShortcutGlobally() && AddTemplateResponse != null)
                                     {
                                         instance.FixedRegionTemplates = oldTemplates;
-
+                                        AddTemplateResponse(AddTemplateResponseEnum.DuplicateShortcutkey, "Unable to register below Hot keys as it is already in use.\n\n"
+                                            + template.TemplateName + " : " + template.Shortcut + "\n\n"
+                                            + "Please select a different hot key.");
                                         return;
                                     }
                                     else if (!string.IsNullOrEmpty(template.Shortcut)
