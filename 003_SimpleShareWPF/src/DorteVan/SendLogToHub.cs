@@ -265,9 +265,10 @@ namespace DorteVan
             HttpWebResponse response = null;
             try
             {
-                // The body is spliced raw into a JSON string literal. Double quotes become an HTML
-                // entity and CRLF becomes a literal \n escape so the string stays well formed. For
-                // example, `a "b"` + CRLF turns into `a &#34;b&#34;\n`.
+                // The body is spliced raw into a JSON string literal. Backslashes are doubled,
+                // double quotes become an HTML entity and CRLF becomes a literal \n escape so the
+                // string stays well formed. For example, `a "b"` + CRLF turns into `a &#34;b&#34;\n`.
+                strBody = strBody.Replace("\\", "\\\\");
                 strBody = strBody.Replace("\"", "&#34;");
                 strBody = strBody.Replace("\r\n", "\\n");
                 writer = null;
@@ -279,6 +280,7 @@ namespace DorteVan
                 request.Proxy = Utilityhelper.GetProxyFromSettings();
                 // The feed post uses HTTP/1.0.
                 request.ProtocolVersion = HttpVersion.Version10;
+                request.Headers = new WebHeaderCollection();
                 request.Headers.Add("Accept-Encoding", "gzip,deflate");
                 SetCertificateValidationCallback();
                 if (FileId != string.Empty)
@@ -292,7 +294,6 @@ namespace DorteVan
                 string strJSONData = "{\"ms_request\":{\"feed\":{\"body\":\"" + strBody + "\",\"feed_type\":\"team\",\"platform\":\"W\",\"is_ack\":\"false\",\"visibility\":\"DEFAULT\",\"team_id\":\"" + Destination_Team + "\",\"attachments\":[" + FileId + "]}}}";
                 request.ContentLength = Encoding.UTF8.GetBytes(strJSONData).Length;
                 request.ContentType = "application/json";
-                request.Headers = new WebHeaderCollection();
                 // The cookie is attached after the header collection is replaced, so the session
                 // cookie goes out with the request.
                 SetCookie(request, Destination_SessionCookie);
@@ -346,7 +347,7 @@ namespace DorteVan
                     if (dataset != null && dataset.Tables.Contains("info"))
                     {
 
-                        String lstrFileID = Convert.ToString(dataset.Tables["info"].Rows[1]["id"]);
+                        String lstrFileID = Convert.ToString(dataset.Tables["info"].Rows[0]["id"]);
                         return lstrFileID;
                     }
                 }
