@@ -106,7 +106,7 @@ namespace DorteVan
                 TextRange textRange = new TextRange(txtBody.Document.ContentStart, txtBody.Document.ContentEnd);
                 if (textRange.Text.Length > 0)
                 {
-                    if (ValidEmail(txtEmail.Text))
+                    if (Support || ValidEmail(txtEmail.Text))
                     {
                         // Without a subscriber nothing can send, so the user gets the upload error
                         // instead.
@@ -142,6 +142,7 @@ namespace DorteVan
                         else
                         {
                             Error();
+                            this.IsEnabled = true;
                         }
                     }
 
