@@ -47,12 +47,16 @@ namespace SimpleShareWPF.Gif
                     Directory.CreateDirectory(appDataLocation);
                 }
                 // The next number is the count of existing subfolders plus one: with 3 folders the
-                // new one is "4". Non-numeric or deleted folders affect this count.
+                // new one is "4". A number that is already taken is passed over.
                 int projectCount = dir.GetDirectories().Length;
+                while (Directory.Exists(appDataLocation + (projectCount + 1).ToString()))
+                {
+                    projectCount++;
+                }
                 Directory.CreateDirectory(appDataLocation + (++projectCount).ToString());
                 // Uses the already-incremented projectCount, so the file lands inside the folder
                 // just created.
-                File.Create(appDataLocation + (projectCount).ToString() + "\\" + fileName);
+                File.Create(appDataLocation + (projectCount).ToString() + "\\" + fileName).Dispose();
 
             }
             catch (Exception e)
@@ -167,8 +171,8 @@ namespace SimpleShareWPF.Gif
             RenderTargetBitmap bmp = new RenderTargetBitmap((Int32)width, (Int32)height, Utilityhelper.graphics.DpiX, Utilityhelper.graphics.DpiY, System.Windows.Media.PixelFormats.Default);
             if (bmp != null)
             {
-                bmp.Render(canvas);
                 bmp.Render(canvas.baseImage);
+                bmp.Render(canvas);
             }
 
           
