@@ -39,8 +39,9 @@ namespace SimpleShareWPF.HTTP
         /// </summary>
         public void AbortHTTPRequest()
         {
-            if (httpRequest != null)
-                httpRequest.Abort();
+            HttpWebRequest request = wr;
+            if (request != null)
+                request.Abort();
         }
 
         /// <summary>
@@ -162,7 +163,7 @@ namespace SimpleShareWPF.HTTP
             catch (Exception ex)
             {
                 String str = ex.Message;
-                NotifyHTTPUploadRequestComplete(true, str, IsMsError, errorCode);
+                Console.WriteLine(str + ex.StackTrace);
                 str += " ";
             }
         }
@@ -303,6 +304,8 @@ namespace SimpleShareWPF.HTTP
                     }
                 }
                 TrackingHelper.TrackEvent("HTTP UPLOAD", Constant.Constant.ERROREVENTS, Constant.Constant.FAILED);
+                NotifyHTTPUploadRequestComplete(true, response, false, 0);
+                wr = null;
             }
             catch (Exception ex)
             {
