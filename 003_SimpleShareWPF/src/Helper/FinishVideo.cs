@@ -144,7 +144,7 @@ namespace SimpleShareWPF.Helper
                                 bool isSuccess1 = TimeSpan.TryParse(val1, provider, out timeElapsed);
 
                                 if (!isSuccess1) // If current value is not parsable continue
-                                    break;
+                                    continue;
 
                                 double currentTime = timeElapsed.Ticks;
 
@@ -164,15 +164,17 @@ namespace SimpleShareWPF.Helper
                                 double additionalprogress = (double)currentIndex / total;
                             }
                         }
-                        // stderr reaching its end means ffmpeg has closed it. The wait for exit is
-                        // capped at 2 seconds.
-                        process.WaitForExit(2000);
+                        // stderr reaching its end means ffmpeg has closed it. The wait for exit
+                        // lets the exit code be read.
+                        process.WaitForExit();
+                        string doneMessage = process.ExitCode == 0 ? "Video Created" : "Video creation failed";
+                        string lastError = reader.ReadLine();
 
                         // If progress is not 100% after Ffmpeg process completion is 100%, set forcefully. Sometimes it goes to 99.xxx% atlast
                         videoPlayerCanvas.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            Utilityhelper.WriteToLogFile("FFmpeg error =" + reader.ReadLine(), Constant.Constant.ENABLEDEBUGLOGS, false, Utilityhelper.LogType.Info);
-                            finishProcessing.finishDoneProcessing("Video Created", value, value);
+                            Utilityhelper.WriteToLogFile("FFmpeg error =" + lastError, Constant.Constant.ENABLEDEBUGLOGS, false, Utilityhelper.LogType.Info);
+                            finishProcessing.finishDoneProcessing(doneMessage, value, value);
                         }));
                     }
                 }
