@@ -4,6 +4,7 @@ using SimpleShareWPF.Constant;
 using SimpleShareWPF.Helpers;
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -100,7 +101,7 @@ namespace SimpleShareWPF.Helper
                     // a 1920-wide video in a 960-wide canvas gives 2.
                     double abc = videoPlayerCanvasHelper.videoPlayerCanvas.VideoPlayer.NaturalVideoWidth / videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.ActualWidth;
 
-                    String filterExpression = "et <" + (double)totalSecond;
+                    String filterExpression = "et <" + totalSecond.ToString(CultureInfo.InvariantCulture);
                     DataRow[] foundRowsOut = videoPlayerCanvasHelper.videoPlayerCanvas.MainFrameControl.CurrentList_BackEnd.Select(filterExpression);
                     foreach (DataRow dataRow in foundRowsOut)
                     {
@@ -119,7 +120,7 @@ namespace SimpleShareWPF.Helper
                         }
                         videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.Delete(Convert.ToInt32(fileName));
                     }
-                    filterExpression = "st > " + (double)totalSecond;
+                    filterExpression = "st > " + totalSecond.ToString(CultureInfo.InvariantCulture);
                     foundRowsOut = videoPlayerCanvasHelper.videoPlayerCanvas.MainFrameControl.CurrentList_BackEnd.Select(filterExpression);
                     foreach (DataRow dataRow in foundRowsOut)
                     {
@@ -134,7 +135,7 @@ namespace SimpleShareWPF.Helper
                         }
                         videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.Delete(Convert.ToInt32(fileName));
                     }
-                    DataRow[] foundRows1 = videoPlayerCanvasHelper.videoPlayerCanvas.MainFrameControl.CurrentList_BackEnd.Select("st <= " + (double)totalSecond + " AND et >= " + totalSecond);
+                    DataRow[] foundRows1 = videoPlayerCanvasHelper.videoPlayerCanvas.MainFrameControl.CurrentList_BackEnd.Select("st <= " + totalSecond.ToString(CultureInfo.InvariantCulture) + " AND et >= " + totalSecond.ToString(CultureInfo.InvariantCulture));
                     foreach (DataRow dataRow in foundRows1)
                     {
                         String fileName = dataRow["id"].ToString();
