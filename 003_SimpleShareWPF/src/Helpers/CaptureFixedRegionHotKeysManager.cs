@@ -57,7 +57,7 @@ namespace SimpleShareWPF.Helpers
         {
             try
             {
-                FixedRegionHotkeyRegistry = new Dictionary<WindowTemplate, List<int>>();
+                FixedRegionHotkeyRegistry = new Dictionary<WindowTemplate, List<int>>(comparer);
                 var windowTemplatesManager = new WindowTemplatesManager();
                 var windowTemplates = windowTemplatesManager.GetWindowTemplatesFromConf();
                 if (windowTemplates != null)
