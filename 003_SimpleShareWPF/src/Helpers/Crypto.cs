@@ -195,7 +195,8 @@ namespace SimpleShareWPF.Helpers
             }
             catch
             {
-                // do nothing
+                // return an empty result
+                result = String.Empty;
             }
             finally
             {
@@ -285,7 +286,6 @@ namespace SimpleShareWPF.Helpers
             string pstrOutputFile, string pstrKey, string pstrIV,
             SymmetricAlgorithmType poAlgorithmType)
         {
-            string strLine;
             byte[] barrKey, barrIV;
 
             barrKey = Encoding.UTF8.GetBytes(pstrKey);
@@ -302,16 +302,8 @@ namespace SimpleShareWPF.Helpers
 
             CryptoStream objCryptStream = new CryptoStream(objInFile,
                 objScrypAlg.CreateDecryptor(barrKey, barrIV), CryptoStreamMode.Read);
-            StreamReader objStrReader = new StreamReader(objCryptStream);
-            StreamWriter objStrWriter = new StreamWriter(objOutFile);
-            while (!objStrReader.EndOfStream)
-            {
-                strLine = objStrReader.ReadLine();
-                objStrWriter.WriteLine(strLine);
-            }
-            objStrReader.Close();
+            objCryptStream.CopyTo(objOutFile);
             objCryptStream.Close();
-            objStrWriter.Close();
             objInFile.Close();
             objOutFile.Close();
             return true;
