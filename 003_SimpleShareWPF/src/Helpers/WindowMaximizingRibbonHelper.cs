@@ -147,7 +147,7 @@ namespace SimpleShareWPF.Helpers
 
         /// <summary>
         /// Window position saved when the source is initialized. The DPI below comes from the
-        /// monitor at this point, not from the window's current monitor. These fields are shared by
+        /// window's current monitor, not from this position. These fields are shared by
         /// every window using the helper.
         /// </summary>
         private static int Left = 0;
@@ -212,13 +212,11 @@ namespace SimpleShareWPF.Helpers
                     mmi.ptMaxPosition.y = Math.Abs(rcWorkArea.top - rcMonitorArea.top);
                     uint dpix = 0;
                     uint dpiy = 0;
-                    POINT p = new POINT(Left, Top);
-                    IntPtr MonitorHandle = MonitorFromPoint(p, MonitorOptions.MONITOR_DEFAULTTONEAREST);
-                    GetDpiForMonitor(MonitorHandle, DpiType.Effective, out dpix, out dpiy);
-                    // The maximized size is the full monitor area, not the work area, converted
-                    // with the saved monitor's DPI.
-                    mmi.ptMaxSize.x = (int)Utilityhelper.GetDIPIndependent(Math.Abs(rcMonitorArea.right - rcMonitorArea.left), dpix);
-                    mmi.ptMaxSize.y = (int)Utilityhelper.GetDIPIndependent(Math.Abs(rcMonitorArea.bottom - rcMonitorArea.top), dpiy);
+                    GetDpiForMonitor(monitor, DpiType.Effective, out dpix, out dpiy);
+                    // The maximized size is the work area, not the full monitor area, converted
+                    // with the window's current monitor's DPI.
+                    mmi.ptMaxSize.x = (int)Utilityhelper.GetDIPIndependent(Math.Abs(rcWorkArea.right - rcWorkArea.left), dpix);
+                    mmi.ptMaxSize.y = (int)Utilityhelper.GetDIPIndependent(Math.Abs(rcWorkArea.bottom - rcWorkArea.top), dpiy);
                 }
                 // Writes the changed struct back so that Windows reads the new limits. If the
                 // monitor lookup fails, the values are written back unchanged.
