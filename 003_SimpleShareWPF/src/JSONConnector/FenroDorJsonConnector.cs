@@ -160,10 +160,10 @@ namespace JSONConnector
                                     // final 0-byte read then brings it back to the real total.
                                     downloadedBytes = downloadedBytes + i;
                                     totalbytes[1] = downloadedBytes;
-                                    // Assumes the server sent a Content-Length. If the length is
-                                    // -1 or 0, the percentage is negative or causes a
-                                    // divide-by-zero. Example: 51200 of 102400 bytes gives 50.
-                                    lobjBackgroundWorker.ReportProgress(Convert.ToInt32(100 * downloadedBytes / totalDownloadSize), totalbytes);
+                                    // Uses the Content-Length sent by the server. If the length is
+                                    // -1 or 0, the percentage is reported as 0.
+                                    // Example: 51200 of 102400 bytes gives 50.
+                                    lobjBackgroundWorker.ReportProgress(totalDownloadSize > 0 ? Convert.ToInt32(100L * downloadedBytes / totalDownloadSize) : 0, totalbytes);
                                 }
                             }
                             else
