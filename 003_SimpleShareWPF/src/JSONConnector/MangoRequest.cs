@@ -65,13 +65,22 @@ namespace JSONConnector
                 HttpWebRequest lobjRequest = (HttpWebRequest)WebRequest.Create(RequestURL);
                 lobjRequest.Proxy = SimpleShareWPF.Helpers.Utilityhelper.GetProxyFromSettings();
                 lobjRequest.Method = pstrRequestMethod;
-                HttpWebResponse lobjMangoResponse = (HttpWebResponse)lobjRequest.GetResponse();
-
-                if (lobjMangoResponse != null)
+                if (pstrRequestMethod != GET_METHOD && !string.IsNullOrEmpty(pstrRequestText))
                 {
-                    StreamReader lobjReader;
-                    lobjReader = new StreamReader(lobjMangoResponse.GetResponseStream());
-                    pstrResponse = lobjReader.ReadToEnd();
+                    using (StreamWriter lobjWriter = new StreamWriter(lobjRequest.GetRequestStream()))
+                    {
+                        lobjWriter.Write(pstrRequestText);
+                    }
+                }
+                using (HttpWebResponse lobjMangoResponse = (HttpWebResponse)lobjRequest.GetResponse())
+                {
+                    if (lobjMangoResponse != null)
+                    {
+                        using (StreamReader lobjReader = new StreamReader(lobjMangoResponse.GetResponseStream()))
+                        {
+                            pstrResponse = lobjReader.ReadToEnd();
+                        }
+                    }
                 }
             }
             catch
@@ -127,9 +136,8 @@ namespace JSONConnector
             HttpWebRequest lobjRequest;
             lobjRequest = (HttpWebRequest)WebRequest.Create(RequestURL);
             lobjRequest.Method = pstrRequestMethod;
-            // The length is counted in UTF-16 chars, but the StreamWriter below writes UTF-8. For
-            // non-ASCII text the byte count differs from the declared ContentLength.
-            lobjRequest.ContentLength = pstrRequestText.Length;
+            // The length is counted in UTF-8 bytes, matching what the StreamWriter below writes.
+            lobjRequest.ContentLength = Encoding.UTF8.GetByteCount(pstrRequestText);
 
             StreamWriter lobjWriter = null;
             HttpWebResponse lobjResponse;
@@ -481,8 +489,13 @@ namespace JSONConnector
 
                 if (lobjRequestStream != null)
                 {
-                    lobjRequestStream.Flush();
-                    lobjRequestStream.Close();
+                    try
+                    {
+                        lobjRequestStream.Flush();
+                        lobjRequestStream.Close();
+                    }
+                    catch (Exception)
+                    { }
                 }
             }
 
