@@ -129,7 +129,7 @@ namespace ScreenCapture.Processors
                         // Select the mask in our DC; this is made up of two sub images, the top icon sub image
                         // represents the alpha values for a 32x32 static cursor (or the first frame of an animated cursor),
                         // and the bottom sub image contains the color values for the first frame of an animated cursor.
-                        NativeMethods.SelectObject(this.mask.Handle, cursorInfo.MaskBitmap.Handle);
+                        var previous = NativeMethods.SelectObject(this.mask.Handle, cursorInfo.MaskBitmap.Handle);
 
                         // The bitmap for the result image.
                         using (var graphics = Graphics.FromImage(bitmap))
@@ -154,6 +154,9 @@ namespace ScreenCapture.Processors
                             // drawing on it fails while it is held.
                             graphics.ReleaseHdc(hdc);
                         }
+
+                        // Restore the DC's previous bitmap so the mask bitmap can be deleted.
+                        NativeMethods.SelectObject(this.mask.Handle, previous);
 
                         // Find any pixels which are "White" and convert them to transparent.
                         bitmap.MakeTransparent(Color.White);
@@ -188,11 +191,12 @@ namespace ScreenCapture.Processors
 
             // GetBitmap sets Position relative to the region, so it must run before Position is
             // read.
-            var cursor = this.GetBitmap();
-
-            // The cursor is null if it isn't present within the capture region
-            if (cursor != null)
-                graphics.DrawImage(cursor, this.Position);
+            using (var cursor = this.GetBitmap())
+            {
+                // The cursor is null if it isn't present within the capture region
+                if (cursor != null)
+                    graphics.DrawImage(cursor, this.Position);
+            }
         }
 
         /// <summary>
