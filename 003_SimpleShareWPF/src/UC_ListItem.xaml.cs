@@ -54,11 +54,12 @@ namespace SimpleShareWPF
         }
 
         /// <summary>
-        /// The timer is never stopped here, so it keeps ticking every 350ms and calls Remove again
-        /// on each tick.
+        /// The timer is stopped on the first tick, so Remove is called only once.
         /// </summary>
         private void remove_timer_Elapsed(object sender, EventArgs e)
         {
+            remove_timer.Stop();
+            remove_timer.Tick -= remove_timer_Elapsed;
             try
             {
                 // Collapsing the height first keeps the row from showing as a blank space while
