@@ -121,8 +121,8 @@ namespace SimpleShareWPF.VideoRecording
                 Utilityhelper.WriteToLogFile("StartRecording", Constant.Constant.ENABLEDEBUGLOGS);
                 this.AudioAvailable = AudioAvailable;
                 CaptureRegion = rect;
-                height = CaptureRegion.Height;
-                width = CaptureRegion.Width;
+                height = adjustWindow().Height;
+                width = adjustWindow().Width;
 
                 if (recordingController.Webcam)
                 {
@@ -694,9 +694,15 @@ namespace SimpleShareWPF.VideoRecording
                                        p.Start();
                                        p.WaitForExit();
                                        Utilityhelper.WriteToLogFile("MergeFile" + " After Merge", Constant.Constant.ENABLEDEBUGLOGS);
+                                       if (p.ExitCode != 0 || !System.IO.File.Exists(Path.Combine(Constant.Constant.Path_TempFolder, "output.mp4")))
+                                       {
+                                           Utilityhelper.WriteToLogFile("MergeFiles merge failed, exit code " + p.ExitCode.ToString(), true, true, Utilityhelper.LogType.Error);
+                                           recordingController.Error_VideoRecording();
+                                           return;
+                                       }
                                    }
-                                   // Segments are deleted after the merge attempt whatever its
-                                   // result, and the list file is deleted as well.
+                                   // Segments are deleted after a successful merge, and the list
+                                   // file is deleted as well.
                                    foreach (var file in files)
                                    {
                                        try { System.IO.File.Delete(file.FullName); } catch { }
