@@ -725,13 +725,15 @@ namespace SimpleShareWPF.Video_Annotation
 
         private void UploadingComplete_Thumnbail(string url, string error, int errorCode, UploadResponse obj)
         {
-            // This handler does not marshal to the dispatcher itself. The cancel branch touches
-            // the progress bar directly on the calling thread, while UpdateUI does its own
-            // dispatching.
+            // The cancel branch is marshalled onto the dispatcher before touching the progress
+            // bar, while UpdateUI does its own dispatching.
             if (errorCode == 40301)
             {
-                progressBar.button_cancel_Click(null, null);
-                withOutUse = false;
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    progressBar.button_cancel_Click(null, null);
+                    withOutUse = false;
+                }));
             }
             else
                 UpdateUI();
@@ -813,6 +815,7 @@ namespace SimpleShareWPF.Video_Annotation
                             {
                                 e.Cancel = true;
                             }
+                            return;
                         }
                         else if (ConnectorHelper.mstrResult.ToUpper() == "Stay".ToUpper())
                         {
@@ -828,13 +831,13 @@ namespace SimpleShareWPF.Video_Annotation
                         ConnectorHelper.ShowMessage("Want to save your Capture?", Utilityhelper.ProductName, "SaveDontCancel", "Exclamation", this);
                         if (ConnectorHelper.mstrResult.ToUpper() == "YES")
                         {
-                            // The local save is synchronous, but the window is only hidden here.
-                            // Closing is cancelled whether or not the dialog was confirmed.
+                            // The local save is synchronous, so the window is hidden here.
+                            // Closing goes on whether or not the dialog was confirmed.
                             this.SaveLocalVideo();
                            this.Visibility = Visibility.Hidden;
                             if (e != null)
                             {
-                                e.Cancel = true;
+                                e.Cancel = false;
                             }
                         }
                         else if (ConnectorHelper.mstrResult.ToUpper() == "Stay".ToUpper())
