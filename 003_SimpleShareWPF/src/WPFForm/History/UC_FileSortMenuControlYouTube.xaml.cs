@@ -19,16 +19,16 @@ namespace SimpleShareWPF.WPFForm.History
     }
 
     /// <summary>
-    /// The menu always starts with Modified and Descending checked and the up-down icon, whatever
-    /// StortAscending_Videos holds.
+    /// The menu starts with Modified checked, and Descending and the icon follow
+    /// StortAscending_Videos.
     /// </summary>
     private void InitMenuSettings()
     {
       AppConfig userConfig = AppConfig.GetInstance();
 
       mnuModified.IsChecked = true;
-      mnuDescending.IsChecked = true;
-      imgSortArrow.Source = new BitmapImage(new Uri(Constant.Constant.Path_UpDown));
+      mnuDescending.IsChecked = !userConfig.StortAscending_Videos;
+      imgSortArrow.Source = new BitmapImage(new Uri(userConfig.StortAscending_Videos ? Constant.Constant.Path_UpArrow : Constant.Constant.Path_UpDown));
     }
 
     /// <summary>
