@@ -355,8 +355,8 @@ namespace SimpleShareWPF.WPFForm.History
 									lblNoData.Visibility = System.Windows.Visibility.Visible;
 								}));
 							}
-							AfterError();
 						}
+						AfterError();
 					}
 				}
 				else
@@ -380,6 +380,7 @@ namespace SimpleShareWPF.WPFForm.History
 					{
 						lblFetching.Text = "Unable to reach the server. Please ensure that you are connec"
 							 + "ted to the internet before trying again.";
+						offsetValue--;
 					}
 					progressBar.Visibility = System.Windows.Visibility.Hidden;
 					alreadyRequestSended = false;
@@ -546,9 +547,9 @@ namespace SimpleShareWPF.WPFForm.History
 				// The grouping rules assume rows arrive in display order, since each row's group
 				// is decided from the state the previous row left behind. The first image starts a
 				// group labelled month, day and year. A later image joins the current group when
-				// the group has fewer than 4 members and the year and month match. Because &&
-				// binds tighter than ||, an image also joins whenever its day is already listed,
-				// whatever the count.
+				// the group has fewer than 4 members and the year and month match. An image of the
+				// same year and month also joins whenever its day is already listed, whatever the
+				// count.
 				if (lastGroupYear == imageTime.Year && lastGroupMonth == imageTime.Month && lastGroupDays
 					[lastGroupDays.Count - 1] == imageTime.Day && !lastGroupDays.Contains(imageTime.
 					Day))
@@ -560,8 +561,8 @@ namespace SimpleShareWPF.WPFForm.History
 				}
 				else
 				{
-					if (currentGroupMemberCount < 4 && lastGroupYear == imageTime.Year && lastGroupMonth
-						 == imageTime.Month || lastGroupDays.Contains(imageTime.Day))
+					if ((currentGroupMemberCount < 4 || lastGroupDays.Contains(imageTime.Day)) && lastGroupYear == imageTime.Year && lastGroupMonth
+						 == imageTime.Month)
 					{
 						currentGroupMemberCount++;
 						if (!lastGroupDays.Contains(imageTime.Day))
@@ -1263,8 +1264,10 @@ namespace SimpleShareWPF.WPFForm.History
 							break;
 						}
 					}
-					// The other sort orders are deleted rather than edited. The current MasterList
-					// is written to the date-descending file.
+					// The sort orders' files are deleted rather than edited. The current MasterList
+					// is written to the file of the current sort order.
+					SimpleShareWPF.Helpers.Utilityhelper.DeleteFile(SimpleShareWPF.Constant.Constant.
+						Path_ApplicationData_CacheFolder + "1000");
 					SimpleShareWPF.Helpers.Utilityhelper.DeleteFile(SimpleShareWPF.Constant.Constant.
 						Path_ApplicationData_CacheFolder + "0001");
 					SimpleShareWPF.Helpers.Utilityhelper.DeleteFile(SimpleShareWPF.Constant.Constant.
@@ -1272,7 +1275,7 @@ namespace SimpleShareWPF.WPFForm.History
 					SimpleShareWPF.Helpers.Utilityhelper.DeleteFile(SimpleShareWPF.Constant.Constant.
 						Path_ApplicationData_CacheFolder + "2000");
 					System.String path = SimpleShareWPF.Constant.Constant.Path_ApplicationData_CacheFolder
-						 + "1000";
+						 + GetFileName();
 					SimpleShareWPF.Helpers.DataTable_ExportImport.SetDataSourceToFile(MasterList, path
 						);
 				}
