@@ -339,6 +339,10 @@ namespace SimpleShareWPF.WPFForm.History
                             NoMoreRows = true;
                             AfterError();
                         }
+                        else
+                        {
+                            AfterError();
+                        }
                     }
                 }
                 else
@@ -362,6 +366,7 @@ namespace SimpleShareWPF.WPFForm.History
                     else
                     {
                         lblFetching.Text = "Unable to reach the server. Please ensure that you are connected to the internet before trying again.";
+                        offsetValue--;
                     }
                     progressBar.Visibility = Visibility.Collapsed;
                     UC_Videos.alreadyRequestSended = false;
@@ -542,7 +547,7 @@ namespace SimpleShareWPF.WPFForm.History
                 currentGroupMemberCount++;
 
             }
-            else if (currentGroupMemberCount < 4 && lastGroupYear == imageTime.Year && lastGroupMonth == imageTime.Month || lastGroupDays.Contains(imageTime.Day))
+            else if (lastGroupYear == imageTime.Year && lastGroupMonth == imageTime.Month && (currentGroupMemberCount < 4 || lastGroupDays.Contains(imageTime.Day)))
             {
                 currentGroupMemberCount++;
                 if (!lastGroupDays.Contains(imageTime.Day))
