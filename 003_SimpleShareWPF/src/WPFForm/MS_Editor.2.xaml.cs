@@ -37,6 +37,7 @@ namespace SimpleShareWPF.WPFForm
                 PngBitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(wbm));
                 encoder.Save(stream);
+                stream.Position = 0;
 
                 bmImage.BeginInit();
                 bmImage.CacheOption = BitmapCacheOption.OnLoad;
@@ -327,7 +328,10 @@ namespace SimpleShareWPF.WPFForm
                     // method returns null if any step fails.
                     enc.Frames.Add(BitmapFrame.Create(bmp as BitmapSource));
                     enc.Save(outStream);
-                    srcBitmap = new System.Drawing.Bitmap(outStream);
+                    using (System.Drawing.Bitmap tempBitmap = new System.Drawing.Bitmap(outStream))
+                    {
+                        srcBitmap = new System.Drawing.Bitmap(tempBitmap);
+                    }
                     return srcBitmap;
                 }
             }
@@ -404,8 +408,8 @@ namespace SimpleShareWPF.WPFForm
                     }
 
                     // extension is still empty when a path was passed in, and in that case
-                    // GetEncoder returns the same encoder.
-                    encoder = GetEncoder(extension.ToLower(), encoder);
+                    // GetEncoder returns a new BMP encoder.
+                    encoder = GetEncoder(extension.ToLower(), new BmpBitmapEncoder());
                     encoder.Frames.Add(BitmapFrame.Create(bmp as BitmapSource));
                     if (imagePath.Length > 0)
                     {
