@@ -61,7 +61,7 @@ namespace SimpleShareWPF.WPFForm
 
                         // This checks the raw message, not the formatted one. An empty message
                         // gives an empty list rather than the one empty entry Split would return.
-                        if (string.IsNullOrEmpty(res.ms_response.success.message))
+                        if (string.IsNullOrEmpty((string)res.ms_response.success.message))
                         {
                             Tags = new List<string>();
                         }
