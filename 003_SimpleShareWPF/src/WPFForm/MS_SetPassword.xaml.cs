@@ -94,7 +94,6 @@ namespace SimpleShareWPF.WPFForm {
 					Submit.Visibility = System.Windows.Visibility.Visible;
 					progressBar.Visibility = System.Windows.Visibility.Collapsed;
 				} else if(!error) {
-					this.Close();
 					// A message of zero or one character counts as failure even when error is
 					// false.
 					if(message.Length > 1) {
