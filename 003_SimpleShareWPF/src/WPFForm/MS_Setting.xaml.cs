@@ -837,7 +837,6 @@ namespace SimpleShareWPF.WPFForm
             catch (Exception ex)
             {
                 Utilityhelper.WriteToLogFile("DeleteProfilePic ex=" + ex.Message + ex.StackTrace, true);
-                DeleteProfilePic(Accountconf);
             }
         }
 
