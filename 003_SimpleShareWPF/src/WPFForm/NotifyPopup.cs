@@ -44,8 +44,8 @@ namespace SimpleShareWPF.WPFForm
                 // text to null.
                 if (URL != string.Empty)
                 {
-                    // Fields are assigned only in this branch; with an empty URL, StorageURL and
-                    // Video stay at defaults even when a storage URL was passed.
+                    // URL is stored only in this branch; the other fields are stored in both
+                    // branches.
                     this.URL = URL;
                     this.StorageURL = StorageURL;
                     this.helpText = helpText;
@@ -58,6 +58,9 @@ namespace SimpleShareWPF.WPFForm
                 }
                 else
                 {
+                    this.StorageURL = StorageURL;
+                    this.helpText = helpText;
+                    this.Video = Video;
                     this.Btn_View_FenroDor.Visibility = Visibility.Collapsed;
                     this.image_logo.Source = new BitmapImage(new Uri(Constant.Constant.path_Icon));
                     this.txt_Text.Text = helpText;
