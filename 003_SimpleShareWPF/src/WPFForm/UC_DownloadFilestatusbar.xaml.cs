@@ -99,9 +99,9 @@ namespace SimpleShareWPF.WPFForm
                     string txtfilepath = txtStatus.Tag.ToString();
                     if (txtfilepath.Contains("\\\\"))//folder for network path
                     {
-                        // Collapses each doubled backslash to one, e.g. C:\\a\\b.txt becomes
-                        // C:\a\b.txt.
-                        txtfilepath = txtfilepath.Replace("\\\\", "\\");
+                        // Collapses each doubled backslash to one, keeping a leading network prefix,
+                        // e.g. C:\\a\\b.txt becomes C:\a\b.txt.
+                        txtfilepath = (txtfilepath.StartsWith("\\\\") ? "\\" : "") + txtfilepath.Replace("\\\\", "\\");
                     }
                     // /select, makes Explorer open the parent folder with the file highlighted.
                     string argument = "/select, " + txtfilepath;
