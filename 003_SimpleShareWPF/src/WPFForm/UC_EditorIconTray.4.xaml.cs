@@ -107,22 +107,22 @@ namespace SimpleShareWPF.WPFForm
                     // The border colour also becomes the text colour, and both are persisted.
                     config.Editor_ForeColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
                     config.TextColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
-                    drawingCanvas.ObjectColor = Color.FromArgb(color.A, color.R, color.G, color.B);
-                    drawingCanvas.ObjectTextColor = Color.FromArgb(color.A, color.R, color.G, color.B);
+                    if (drawingCanvas != null) drawingCanvas.ObjectColor = Color.FromArgb(color.A, color.R, color.G, color.B);
+                    if (drawingCanvas != null) drawingCanvas.ObjectTextColor = Color.FromArgb(color.A, color.R, color.G, color.B);
                     BorderColor.Background = new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
                     config.Store();
                 }
                 else if (Mode == SelctedMode.Fill)
                 {
                     config.Editor_BackColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
-                    drawingCanvas.ObjectFillColor = Color.FromArgb(color.A, color.R, color.G, color.B);
+                    if (drawingCanvas != null) drawingCanvas.ObjectFillColor = Color.FromArgb(color.A, color.R, color.G, color.B);
                     FillColor.Background = new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
                     config.Store();
                 }
                 else
                 {
                     config.SlideshowEditor_BGColor = System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
-                    drawingCanvas.ObjectBackgroundColor = Color.FromArgb(color.A, color.R, color.G, color.B);
+                    if (drawingCanvas != null) drawingCanvas.ObjectBackgroundColor = Color.FromArgb(color.A, color.R, color.G, color.B);
                     BorderBGColor.Background = new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
                     config.Store();
                 }
