@@ -385,6 +385,12 @@ namespace SimpleShareWPF.WPFForm
             catch (Exception ex)
             {
                 Utilityhelper.WriteToLogFile("GetDomainURl " + ex.Message, true, true, Utilityhelper.LogType.Error);
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    UnBlockUI();
+                    CustomMessageBox customMessageBox = new CustomMessageBox();
+                    customMessageBox.MessageBox(Constant.Constant.No_Network);
+                }));
             }
         }
         private void CreateDomainUrlEmail(string errorstring = "")
