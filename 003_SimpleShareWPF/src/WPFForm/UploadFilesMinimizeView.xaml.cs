@@ -186,14 +186,11 @@ namespace SimpleShareWPF.WPFForm
 
         private void mobjTimerClose_Tick(object sender, EventArgs e)
         {
-            // The timer is stopped so no other tick runs while the upload window closes. It is
-            // then started again, so CloseWindow runs again every 10 seconds for as long as the
-            // timer lives.
-            this.mobjTimerClose.Stop();
+            // The timer is stopped so no other tick runs while the upload window closes, and it
+            // is not started again, so CloseWindow runs once.
+            ((DispatcherTimer)sender).Stop();
             //To stop the timer's countdown
             CloseWindow();
-            //To start the timer again
-            this.mobjTimerClose.Start();
         }
 
         private void CloseWindow()
