@@ -413,6 +413,10 @@ namespace SimpleShareWPF.engine
                     {
                         Util.WriteToLogFile("Debug ImplicitLogin Login Respose = " + args.currentTransaction.transactionResponseData, Const.ENABLEDEBUGLOGS, false, SimpleShareWPF.Helpers.Utilityhelper.LogType.Info);
                     }
+                    else
+                    {
+                        ImplicitLogin_Count = 0;
+                    }
 
                     var appConfig = Config.GetInstance();
                     appConfig.SessionCookie = args.cookie;
@@ -440,7 +444,7 @@ namespace SimpleShareWPF.engine
                 else
                 {
                     ErrorResponse errorResponse = JSONReader.ConvertJSONToObject<ErrorResponse>(args.currentTransaction.transactionResponseData);
-                    ClearData_LoginFailed(errorResponse.ms_errors.error.message, errorResponse.ms_errors.error.error_code);
+                    ClearData_LoginFailed(errorResponse != null ? errorResponse.ms_errors.error.message : "Login failed. Please check User Name or Password", errorResponse != null ? errorResponse.ms_errors.error.error_code : "");
 
                     Util.WriteToLogFile("Debug ImplicitLogin Trans_Login response = " + args.currentTransaction.transactionResponseData, true, false, SimpleShareWPF.Helpers.Utilityhelper.LogType.Info);
                 }
@@ -1558,9 +1562,14 @@ namespace SimpleShareWPF.engine
                     {
                         if (obj.status.Equals("200"))
                         {
+                            ImplicitLogin_Count = 0;
                             int currentSeconds = (int)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
                             obj.info[0].mtime = currentSeconds.ToString();
                             UploadingComplete(obj.info[0].publicUrl, "", args.errorCode, obj);
+                        }
+                        else
+                        {
+                            UploadingComplete(Const.EMPTY, Const.EMPTY, args.errorCode, null);
                         }
                     }
                     else
