@@ -16,6 +16,7 @@ namespace SimpleShare.Forms
         public Action<string> sDel;
         private MainForm owner;
         public static List<string> Runtime_ArgumentList = new List<string>();
+        private static readonly object argumentLock = new object();
         DispatcherTimer mobjTimerClose;
 
         public Invoker(MainForm wOwner)
@@ -37,11 +38,16 @@ namespace SimpleShare.Forms
                     {
                         sArg = "Image " + argtwo[1];
                     }
-                    Runtime_ArgumentList.Add(sArg);
-                    // Every request adds two entries, so a count of exactly 2 means this is the
-                    // first request of a new batch.
-                    Runtime_ArgumentList.Add("/");
-                    if (Runtime_ArgumentList.Count == 2)
+                    bool startTimer;
+                    lock (argumentLock)
+                    {
+                        Runtime_ArgumentList.Add(sArg);
+                        // Every request adds two entries, so a count of exactly 2 means this is the
+                        // first request of a new batch.
+                        Runtime_ArgumentList.Add("/");
+                        startTimer = Runtime_ArgumentList.Count == 2;
+                    }
+                    if (startTimer)
                     {
                         // The timer is started on the form's thread so its ticks are dispatched
                         // there.
@@ -72,10 +78,15 @@ namespace SimpleShare.Forms
         {
             // Stopped first so each timer fires once; a new timer is made per batch.
             mobjTimerClose.Stop();
-            Pipesclient.SendMessage(Runtime_ArgumentList);
-            // A fresh list is assigned rather than cleared, so the next request starts a new batch
-            // and timer.
-            Runtime_ArgumentList = new List<string>();            
+            List<string> batch;
+            lock (argumentLock)
+            {
+                batch = Runtime_ArgumentList;
+                // A fresh list is assigned rather than cleared, so the next request starts a new batch
+                // and timer.
+                Runtime_ArgumentList = new List<string>();
+            }
+            Pipesclient.SendMessage(batch);
         }
     }
 }
