@@ -1176,7 +1176,7 @@ namespace SimpleShareWPF.VideoRecording
                                         var resultframe = TimeSpan.TryParse(frametime, format, out timeSpan);
                                         if (!resultframe)
                                         {
-                                            break;
+                                            continue;
                                         }
 
                                         double totalDuration = durationTimeSpan.Ticks;
