@@ -160,13 +160,11 @@ namespace SimpleShareWPF.WPFForm
 
         private void mobjTimerClose_Tick(object sender, EventArgs e)
         {
-            // Stopping first avoids an overlapping tick during the close. The restart makes
-            // CloseWindow repeat every 10 seconds while the timer lives.
-            this.mobjTimerClose.Stop();
+            // Stopping first avoids an overlapping tick during the close, and the timer is not
+            // started again, so CloseWindow runs once.
+            ((DispatcherTimer)sender).Stop();
             //To stop the timer's countdown
             CloseWindow();
-            //To start the timer again
-            this.mobjTimerClose.Start();
         }
 
         private void CloseWindow()
