@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 4: a drag on the capture overlay, normalised by GuiRectangle.</summary>
+    /// <summary>A drag on the capture overlay, normalised by GuiRectangle.</summary>
     public class CaptureTests
     {
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Jobs 20-22: the installer's custom actions, run with HOME pointed at a temporary folder.</summary>
+    /// <summary>The installer's custom actions, run with HOME pointed at a temporary folder.</summary>
     public class CustomActionsTests : IDisposable
     {
         private static readonly string AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 6: the name-and-tags step of save and share (RenameAndTaggingViewModel).</summary>
+    /// <summary>The name-and-tags step of save and share (RenameAndTaggingViewModel).</summary>
     public class EditorTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 9: the movie/GIF maker's scaling with kept proportions and its GIF writing.</summary>
+    /// <summary>The movie/GIF maker's scaling with kept proportions and its GIF writing.</summary>
     public class GifTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 10: the history's tags (Hashtag) and the least recently used search cache under them.</summary>
+    /// <summary>The history's tags (Hashtag) and the least recently used search cache under them.</summary>
     public class HistoryTests
     {
         private static HashtagDataset NewDataset(int capacity = 500)

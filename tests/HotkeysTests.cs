@@ -3,7 +3,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Issue 5: a stored hotkey is registered as the keys that WM_HOTKEY reports, and those keys find it again.</summary>
+    /// <summary>A stored hotkey is registered as the keys that WM_HOTKEY reports, and those keys find it again.</summary>
     public class HotkeysTests
     {
         private class Parser : HotKeysManager

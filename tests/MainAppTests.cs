@@ -10,7 +10,7 @@ using Pipesclient = MainApp::SimpleShare.Pipesclient;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 1: a second launch of the main app hands its path to the proxy's pipe.</summary>
+    /// <summary>A second launch of the main app hands its path to the proxy's pipe.</summary>
     public class MainAppTests
     {
         private static string SendToProxy(List<string> arguments)
@@ -54,7 +54,7 @@ namespace SimpleShare.Tests
         [Fact]
         public void AboutAndTourOpen()
         {
-            // Job 15: both WinForms forms read their images from the resources named after them.
+            // Both WinForms forms read their images from the resources named after them.
             using (var about = new SimpleShareWPF.AboutForm())
             using (var tour = new SimpleShareWPF.WPFForms.Tour())
             {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Job 18: the proxy batches requests for a second and relays them to the main app's pipe.</summary>
+    /// <summary>The proxy batches requests for a second and relays them to the main app's pipe.</summary>
     public class ProxyRelayTests
     {
         private static string RelayThroughProxy(params string[] requests)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Issue 8: the ffmpeg command lines that GetCommands_FFMPEG builds for a screen recording.</summary>
+    /// <summary>The ffmpeg command lines that GetCommands_FFMPEG builds for a screen recording.</summary>
     public class RecordingTests
     {
         private static string Command(Rectangle area, string audioDevice, bool audio)

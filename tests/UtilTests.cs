@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SimpleShare.Tests
 {
-    /// <summary>Issue 3: the sign-in password's encryption and the rules of Utilityhelper that run without WPF.</summary>
+    /// <summary>The sign-in password's encryption and the rules of Utilityhelper that run without WPF.</summary>
     public class UtilTests
     {
         private const string Text = "Report: état 100% ✓";
