@@ -13,7 +13,6 @@ namespace SimpleShareWPF.engine
     using Config = SimpleShareWPF.Configuration.AppConfig;
     using Util = SimpleShareWPF.Helpers.Utilityhelper;
     using Const = SimpleShareWPF.Constant.Constant;
-    using Buzz = SimpleShareWPF.Helpers.TrackingHelper;
     using DataHelper = SimpleShareWPF.Helpers.DataTableHelper;
     using SimpleShareWPF.Helpers;
     using SimpleShareWPF.HTTP;
@@ -433,7 +432,7 @@ namespace SimpleShareWPF.engine
                     if (data.implicitLogin)
                     {
                         _postLoginData.implicitLogin = true;
-                        Buzz.TrackEvent(Const.LOGIN, Const.LOGIN, Const.SUCCESS + "---" + Const.AUTOMATICALLY, null, false);
+                        TrackingHelper.TrackEvent(Const.LOGIN, Const.LOGIN, Const.SUCCESS + "---" + Const.AUTOMATICALLY, null, false);
                         Util.WriteToLogFile("Debug ImplicitLogin Start Post Login", Const.ENABLEDEBUGLOGS, false, SimpleShareWPF.Helpers.Utilityhelper.LogType.Info);
                     }
 
