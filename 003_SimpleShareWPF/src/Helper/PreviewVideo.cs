@@ -99,7 +99,7 @@ namespace SimpleShareWPF.Helper
                     totalSecond = Math.Round(totalSecond, 2);
                     // Scale from video pixels to canvas pixels, passed to LoadTools. For example,
                     // a 1920-wide video in a 960-wide canvas gives 2.
-                    double abc = videoPlayerCanvasHelper.videoPlayerCanvas.VideoPlayer.NaturalVideoWidth / videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.ActualWidth;
+                    double videoToCanvasScale = videoPlayerCanvasHelper.videoPlayerCanvas.VideoPlayer.NaturalVideoWidth / videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.ActualWidth;
 
                     String filterExpression = "et <" + totalSecond.ToString(CultureInfo.InvariantCulture);
                     DataRow[] foundRowsOut = videoPlayerCanvasHelper.videoPlayerCanvas.MainFrameControl.CurrentList_BackEnd.Select(filterExpression);
@@ -143,7 +143,7 @@ namespace SimpleShareWPF.Helper
                         // A row without its XML file shows nothing at this time.
                         if (System.IO.File.Exists(pathXml))
                         {
-                            videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.LoadTools(pathXml, Convert.ToInt32(fileName), abc);
+                            videoPlayerCanvasHelper.videoPlayerCanvas.drawingCanvas.LoadTools(pathXml, Convert.ToInt32(fileName), videoToCanvasScale);
                             
                         }
                     }

@@ -1137,22 +1137,22 @@ namespace SimpleShareWPF.VideoRecording
                                 process.Start();
                                 StreamReader reader = process.StandardError;
                                 StreamWriter writer = process.StandardInput;
-                                string ss = "Duration: ";
+                                string durationMarker = "Duration: ";
 
                                 TimeSpan durationTimeSpan = TimeSpan.Zero;
-                                string sssss = "time=";
-                                string sssssss = "bitrate=";
+                                string timeMarker = "time=";
+                                string bitrateMarker = "bitrate=";
                                 TimeSpan timeSpan = TimeSpan.Zero;
 
                                 while (!reader.EndOfStream)
                                 {
                                     string line = reader.ReadLine();
-                                    if (line.Contains(ss))
+                                    if (line.Contains(durationMarker))
                                     {
                                         // Reads the text between "Duration: " and the next comma.
                                         // For example, "Duration: 00:01:23.45, start..." gives
                                         // 00:01:23.45.
-                                        int indexOfTag = line.IndexOf(ss, StringComparison.CurrentCulture) + ss.Length;
+                                        int indexOfTag = line.IndexOf(durationMarker, StringComparison.CurrentCulture) + durationMarker.Length;
                                         int indexOfCommma = line.IndexOf(',', indexOfTag);
                                         string duration = line.Substring(indexOfTag, indexOfCommma - indexOfTag);
                                         var result = TimeSpan.TryParse(duration, format, out durationTimeSpan);
@@ -1166,12 +1166,12 @@ namespace SimpleShareWPF.VideoRecording
                                         }
                                     }
 
-                                    if (line.Contains(sssss))
+                                    if (line.Contains(timeMarker))
                                     {
-                                        int indexOfTag1 = line.IndexOf(sssss, StringComparison.CurrentCulture) + sssss.Length;
+                                        int indexOfTag1 = line.IndexOf(timeMarker, StringComparison.CurrentCulture) + timeMarker.Length;
                                         // The time value lies between "time=" and "bitrate=" on
                                         // ffmpeg's progress lines.
-                                        int indexOfCommma1 = line.IndexOf(sssssss, StringComparison.CurrentCulture);
+                                        int indexOfCommma1 = line.IndexOf(bitrateMarker, StringComparison.CurrentCulture);
                                         string frametime = line.Substring(indexOfTag1, indexOfCommma1 - indexOfTag1);
                                         var resultframe = TimeSpan.TryParse(frametime, format, out timeSpan);
                                         if (!resultframe)

@@ -576,8 +576,8 @@ namespace SimpleShareWPF.WPFForm
             {
                 if (conf.ServerURL.Length > 0)
                 {
-                    string[] ss = conf.ServerURL.Split(new[] { '.' });
-                    if (ss.Length != 0 && ((ss[ss.Length - 2].ToUpper().Equals(Constant.Constant.TinyTake_Upper)) || (ss[ss.Length - 2].ToUpper().Equals(Constant.Constant.TinyTakeQa_Upper))))
+                    string[] hostParts = conf.ServerURL.Split(new[] { '.' });
+                    if (hostParts.Length != 0 && ((hostParts[hostParts.Length - 2].ToUpper().Equals(Constant.Constant.TinyTake_Upper)) || (hostParts[hostParts.Length - 2].ToUpper().Equals(Constant.Constant.TinyTakeQa_Upper))))
                     {
                         Constant.Constant.IsMangoAppAccount = false;
                     }
