@@ -13,7 +13,7 @@ namespace DrawToolsLib
     /// The canvas the image, video and GIF editors annotate on. The drawn objects are visuals of
     /// the canvas in canvas units; the editors zoom the canvas from outside and tell it the zoom in
     /// ActualScale. Every change a user makes is one undo step (a copy of the objects before it).
-    /// This part holds the state and the commands; DrawingCanvas.2.cs the mouse and the tools.
+    /// This part holds the state and the commands; DrawingCanvas.Mouse.cs the mouse and the tools.
     /// </summary>
     public partial class DrawingCanvas : Canvas, IDisposable
     {
