@@ -679,7 +679,7 @@ namespace DorteVan
             }
             catch (Exception ex)
             {
-                response = ex.Message.ToString();
+                response = ex.Message;
                 if (!isImage)
                 {
                     throw new WebException("Network Error", new Exception("Network Failure"), WebExceptionStatus.NameResolutionFailure, null);

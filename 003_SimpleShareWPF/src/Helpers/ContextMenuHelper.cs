@@ -81,7 +81,7 @@ namespace SimpleShareWPF.Helpers
             }
             catch (Exception ex)
             {
-                Utilityhelper.WriteToLogFile("ContextMenu.GetMenuItem_" + ex.Message.ToString(), true, true, Utilityhelper.LogType.Error);
+                Utilityhelper.WriteToLogFile("ContextMenu.GetMenuItem_" + ex.Message, true, true, Utilityhelper.LogType.Error);
             }
             return oMenuItem;
         }

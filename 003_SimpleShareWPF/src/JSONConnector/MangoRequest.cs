@@ -478,7 +478,7 @@ namespace JSONConnector
             }
             catch (Exception iex)
             {
-                pstrResponse = iex.Message.ToString();
+                pstrResponse = iex.Message;
 
                 throw;
             }

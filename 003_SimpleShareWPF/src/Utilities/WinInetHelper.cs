@@ -13,7 +13,7 @@ namespace SimpleShareWPF.Utilities
 
         public static bool SupressCookiePersist()
         {
-            return SetOption(81, (int)3);
+            return SetOption(81, 3);
         }
 
         public static bool EndBrowserSession()

@@ -368,7 +368,7 @@ namespace SimpleShareWPF.WPFForm
                         // The extension is everything from the last dot, for example ".jpg". It
                         // picks the encoder and is sent as the tracked event label.
                         extension = saveFileDialog.FileName.Substring(saveFileDialog.FileName.LastIndexOf('.'));
-                        TrackingHelper.TrackEvent(Uc_IconTray.txtSavelocally.Text.ToString(), "Save and Share Image", extension.ToLower(), Utilityhelper.GetLoginState());
+                        TrackingHelper.TrackEvent(Uc_IconTray.txtSavelocally.Text, "Save and Share Image", extension.ToLower(), Utilityhelper.GetLoginState());
                         encoder = GetEncoder(extension.ToLower(), encoder);
                         alreadySaved_Imagepath = saveFileDialog.FileName;
                         Imagepath = saveFileDialog.FileName;

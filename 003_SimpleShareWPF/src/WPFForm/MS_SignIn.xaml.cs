@@ -137,8 +137,8 @@ namespace SimpleShareWPF.WPFForm
                 if (textBox_emailid.Foreground != Brushes.Gray && textBox_emailid.Foreground != Brushes.Gray
                     && textBox_domainUrl.Foreground != Brushes.Gray && textBox_domainUrl.Foreground != Brushes.Gray)
                 {
-                    _Login(textBox_emailid.Text.ToString(), textBox_password.Password.ToString(),
-                        textBox_domainUrl.Text.ToString());
+                    _Login(textBox_emailid.Text, textBox_password.Password,
+                        textBox_domainUrl.Text);
                 }
                 else
                 {
