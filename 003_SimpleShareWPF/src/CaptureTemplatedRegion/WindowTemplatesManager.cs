@@ -154,7 +154,7 @@ namespace SimpleShareWPF.CaptureTemplatedRegion
                                 // than 15 is not stopped here. The save is only refused when a
                                 // handler is attached; with no handler the template is still
                                 // added.
-                                if (existingTemplates.Count() == 15)
+                                if (existingTemplates.Count() == Constant.Constant.MaximumWindowTemplates)
                                 {
                                     if (AddTemplateResponse != null)
                                     {

@@ -321,7 +321,7 @@ namespace SimpleShareWPF.HTTP
                 // for any other exception here.
                 if (Constant.Constant.ThreadExceptionMessages.Contains(msg))
                 {
-                    NotifyHTTPUploadRequestComplete(true, msg, false, -2);
+                    NotifyHTTPUploadRequestComplete(true, msg, false, Constant.Constant.ThreadAbortErrorCode);
                 }
                 else
                 {

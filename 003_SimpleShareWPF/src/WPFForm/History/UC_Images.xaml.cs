@@ -218,7 +218,7 @@ namespace SimpleShareWPF.WPFForm.History
 							// Pages hold 49 rows and offsetValue is one-based. Page 1 copies rows
 							// 0..48 and page 2 copies rows 49..97. A short last page stops at the
 							// end of MasterList.
-							for (int i = offsetValue * 49 - 49; i < offsetValue * 49; i++)
+							for (int i = offsetValue * SimpleShareWPF.Constant.Constant.ROWSCOUNT - SimpleShareWPF.Constant.Constant.ROWSCOUNT; i < offsetValue * SimpleShareWPF.Constant.Constant.ROWSCOUNT; i++)
 							{
 								if (MasterList.Rows.Count > i)
 								{

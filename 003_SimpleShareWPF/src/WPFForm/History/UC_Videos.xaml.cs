@@ -213,7 +213,7 @@ namespace SimpleShareWPF.WPFForm.History
                             // 48, page 2 rows 49 to 97. A page that starts past the end yields an
                             // empty table, which the caller treats like a cache miss and asks the
                             // server.
-                            for (int i = (((offsetValue * 49) - 49)); i < (offsetValue * 49); i++)
+                            for (int i = (((offsetValue * Constant.Constant.ROWSCOUNT) - Constant.Constant.ROWSCOUNT)); i < (offsetValue * Constant.Constant.ROWSCOUNT); i++)
                             {
                                 if (this.MasterList.Rows.Count > i)
                                 {
