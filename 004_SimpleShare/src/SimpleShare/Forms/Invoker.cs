@@ -82,8 +82,8 @@ namespace SimpleShare.Forms
             lock (argumentLock)
             {
                 batch = Runtime_ArgumentList;
-                // A fresh list is assigned rather than cleared, so the next request starts a new batch
-                // and timer.
+                // A fresh list is assigned rather than cleared, so the next request starts a new
+                // batch and timer.
                 Runtime_ArgumentList = new List<string>();
             }
             Pipesclient.SendMessage(batch);
