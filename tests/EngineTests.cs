@@ -60,6 +60,14 @@ namespace SimpleShare.Tests
             Assert.Equal(0, serializer.ReadDocumentsConfig(Path.Combine(folder, "none.dat")).Documents.Count);
             File.WriteAllText(path, "not xml");
             Assert.Null(serializer.ReadDocumentsConfig(path));
+
+            // At start an unreadable hotkeys file gives way to fresh settings that can be saved.
+            string appDataFile = new SettingConfiguration().SettingConfig_FilePAth;
+            Directory.CreateDirectory(Path.GetDirectoryName(appDataFile));
+            File.WriteAllText(appDataFile, "not xml");
+            Assert.True(new SettingConfiguration().Add("Ctrl+R", "Ctrl+W", "Ctrl+F"));
+            Assert.Equal("Ctrl+R", serializer.ReadDocumentsConfig(appDataFile).Documents[0].CaptureSelection);
+            File.Delete(appDataFile);
         }
 
         [Fact]

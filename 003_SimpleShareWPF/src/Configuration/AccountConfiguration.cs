@@ -12,8 +12,9 @@ namespace SimpleShareWPF.Configuration
         {
             Serializer oSerializer = new Serializer();
             moAccountConfig = new AccountConfig();
-            // The config read from the settings file replaces the one created above.
-            moAccountConfig = oSerializer.ReadAccountConfig(AccountConfig_FilePAth);
+            // The config read from the settings file replaces the one created above, which is
+            // kept when the file cannot be read.
+            moAccountConfig = oSerializer.ReadAccountConfig(AccountConfig_FilePAth) ?? moAccountConfig;
 
             // With no settings file yet, a blank record is saved so later Add calls update it
             // rather than append.
@@ -25,7 +26,7 @@ namespace SimpleShareWPF.Configuration
 
         /// <summary>
         /// Updates the first stored record, appending only when none exists, then saves; any
-        /// exception, such as a null config, returns false.
+        /// exception returns false.
         /// </summary>
         public bool Add(string UserId, string Password, string ServerURL, string SessionCookie, string ProfilePic, int ID, string Email, string UserName, string HistoryURL)
         {

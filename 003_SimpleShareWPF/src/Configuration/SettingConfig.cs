@@ -132,9 +132,9 @@ namespace SimpleShareWPF.Configuration
         {
             Serializer oSerializer = new Serializer();
             moSettingConfig = new SettingConfig();
-            // Replaces the object built just above; this becomes null when the file exists but
-            // cannot be read, and later calls through Documents would then throw.
-            moSettingConfig = oSerializer.ReadDocumentsConfig(SettingConfig_FilePAth);
+            // Replaces the object built just above, which is kept when the file exists but cannot
+            // be read, so the next save writes a readable file.
+            moSettingConfig = oSerializer.ReadDocumentsConfig(SettingConfig_FilePAth) ?? moSettingConfig;
             // On first run, when no file exists, the default hotkeys are written so the file is
             // created.
             if (!File.Exists(SettingConfig_FilePAth))

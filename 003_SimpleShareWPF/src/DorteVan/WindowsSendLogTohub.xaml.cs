@@ -100,8 +100,8 @@ namespace DorteVan
         {
             try
             {
-                // Stays disabled until the status callback or a failed email check enables it
-                // again.
+                // Stays disabled until the status callback, a failed email check or an empty body
+                // enables it again.
                 this.IsEnabled = false;
                 TextRange textRange = new TextRange(txtBody.Document.ContentStart, txtBody.Document.ContentEnd);
                 if (textRange.Text.Length > 0)
@@ -150,6 +150,7 @@ namespace DorteVan
                 else
                 {
                     ConnectorHelper.ShowMessage("Empty query, Please try again.", Constant.AppName_ShortForm, "OK", "Error", null);
+                    this.IsEnabled = true;
                 }
             }
             catch (Exception ex)

@@ -147,10 +147,10 @@ namespace SimpleShareWPF.Helpers
                 }
                 if(System.IO.File.Exists(imageFileOldPath))
                 {
-                    if (deleteOldProject) ProjectFilesCleaner.ToBeDeleted(imageFileOldPath);
                     // File.Copy throws if the new path already exists, so the earlier isRenamed
-                    // from the project step is lost and false is returned.
+                    // from the project step is lost, false is returned and the old file is kept.
                     System.IO.File.Copy(imageFileOldPath, imageFileNewPath);
+                    if (deleteOldProject) ProjectFilesCleaner.ToBeDeleted(imageFileOldPath);
                     isRenamed = true;
                 }
             }
@@ -197,8 +197,8 @@ namespace SimpleShareWPF.Helpers
                 }
                 if (System.IO.File.Exists(videoFileOldPath))
                 {
-                    if (deleteOldProject) ProjectFilesCleaner.ToBeDeleted(videoFileOldPath);
                     System.IO.File.Move(videoFileOldPath, videoFileNewPath);
+                    if (deleteOldProject) ProjectFilesCleaner.ToBeDeleted(videoFileOldPath);
                     isRenamed = true;
                 }
             }
